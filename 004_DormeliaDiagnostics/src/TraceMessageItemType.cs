@@ -72,5 +72,12 @@ namespace Dormelia.Diagnostics {
 		/// The machine that created the trace message.
 		/// </summary>
 		MachineName = 12,
+		DateNow = 13,
+		GuiThread = 14,
+		TimeReceived = 15,
+		ThreadId = 16,
+		Priority = 17,
+		Title = 18,
+		ProcessId = 19,
 	};
 }

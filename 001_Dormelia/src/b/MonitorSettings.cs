@@ -17,19 +17,19 @@ namespace b
             // This call runs before any field is given a value here. Fields that are not assigned
             // below keep their type defaults: false for flags, zero for counts, and null for the
             // view descriptions and the request filter.
-            jEFv6uzCnnfrcPlaac.PbqKmDiDMOaMeJGY3r.SLV0fFIsptsZtjvFft17();
+            global::Licensing.Bootstrap.Initializer.EnsureInitialized();
             // Initialize member variables
             _startTime = DateTime.Now;
             // The licence value starts from a static member, not from anything in the licence
             // list. The two are independent until a caller links them through SetLicenseValue or
             // SetLicenseList.
-            _licenseValue = LH2XsdCGIDUQANQtQxr.A5iuuUC88yRnBnwObsi.q.bw;
+            _licenseValue = global::Licensing.Validation.LicenseCheck.LastResult;
             // Each instance starts with its own empty list. SortedList keeps entries ordered by
             // key and throws on Add when given a null or duplicate key.
             _licenseList = new System.Collections.SortedList();
             // The message filter starts from the same string lookup the activation client uses,
             // here with index zero. SetMessageFilter replaces it later.
-            _messageFilter = OBYcpdCp9LRWoK9oorm.XoVvxSCWAjnX8mTVd64.g0lWi7OQ1(0);
+            _messageFilter = ProtectedStrings.StringTable.Get(0);
         }
 
         /// <summary>

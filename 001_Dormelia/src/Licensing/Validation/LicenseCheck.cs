@@ -54,7 +54,7 @@ namespace Licensing.Validation
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool DenyAccess()
         {
-            LicenseHost.LicenseProviderType.ShowMessage(LiteralLookup.LiteralPool.g0lWi7OQ1(40940));
+            LicenseHost.LicenseProviderType.ShowMessage(ProtectedStrings.StringTable.Get(40940));
             return false;
         }
 
@@ -71,7 +71,7 @@ namespace Licensing.Validation
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool DenyTrial()
         {
-            LicenseHost.LicenseProviderType.ShowMessage(LiteralLookup.LiteralPool.g0lWi7OQ1(41072));
+            LicenseHost.LicenseProviderType.ShowMessage(ProtectedStrings.StringTable.Get(41072));
             return false;
         }
 

@@ -37,7 +37,7 @@ namespace Dormelia.Diagnostics.TraceMonitor
 	/// Attempts to do as much of the controller functionality as possible without 
 	/// referring to any controls or resources of the main form.
 	/// </summary>
-	[LicenseProvider(typeof(LicenseHelper))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class Controller 
 	{
 		#region private data members
@@ -69,7 +69,7 @@ namespace Dormelia.Diagnostics.TraceMonitor
 		{
 			// Validate license.
 			LicenseManager.Validate(typeof(Controller));
-			LicenseHelper.VerifyLicenseFile();
+			Licensing.MonitorLicenseProvider.VerifyLicenseFile();
 
 			_storeMan					 = new MessageStoreMan();
 			_conMan						 = new TraceSvrConMan();
@@ -1708,11 +1708,11 @@ namespace Dormelia.Diagnostics.TraceMonitor
 			profile.ColumnSettings.SelectedColumns.Add(Resource.GetString("DG_LV_Header_Time_Received"), TraceMessageItemType.TimeReceived, 100);
 			profile.ColumnSettings.SelectedColumns.Add(Resource.GetString("DG_LV_Header_Thread_ID"), TraceMessageItemType.ThreadId, 100);
 			profile.ColumnSettings.SelectedColumns.Add(Resource.GetString("DG_LV_Header_Priority"), TraceMessageItemType.Priority, 50);
-			profile.ColumnSettings.SelectedColumns.Add(Resource.GetString("DG_LV_Header_Message"), TraceMessageItemType.Message, 100);
+			profile.ColumnSettings.SelectedColumns.Add(Resource.GetString("DG_LV_Header_Message"), TraceMessageItemType.Body, 100);
 
 			// Populate available columns...
 			profile.ColumnSettings.AvailableColumns.Add(Resource.GetString("DG_LV_Header_Title"), TraceMessageItemType.Title, 100);
-			profile.ColumnSettings.AvailableColumns.Add(Resource.GetString("DG_LV_Header_Time_Logged"), TraceMessageItemType.TimeLogged, 100);
+			profile.ColumnSettings.AvailableColumns.Add(Resource.GetString("DG_LV_Header_Time_Logged"), TraceMessageItemType.TimeStamp, 100);
 			profile.ColumnSettings.AvailableColumns.Add(Resource.GetString("DG_LV_Header_Machine_Name"), TraceMessageItemType.MachineName, 100);
 			profile.ColumnSettings.AvailableColumns.Add(Resource.GetString("DG_LV_Header_Application_Domain"), TraceMessageItemType.AppDomainName, 100);
 			profile.ColumnSettings.AvailableColumns.Add(Resource.GetString("DG_LV_Header_Process_ID"), TraceMessageItemType.ProcessId, 100);
@@ -1851,7 +1851,6 @@ namespace Dormelia.Diagnostics.TraceMonitor
 
 		#endregion
 
-		[LicenseProvider(typeof(LicenseHelper))]
 		private delegate bool ProcessRawMessagesDelegate(ref string fileName, ref TraceSession session, ref string errorMessage);
 	}
 }

@@ -1,9 +1,8 @@
 using System.Windows.Forms;
 using System.ComponentModel;
-using Dormelia.Diagnostics.TraceMonitor.Properties;
 using System.Security.Cryptography;
 using ProtectedStrings;
-using TraceLicenseProvider = Licensing.TraceLicenseProvider;
+using TraceLicenseProvider = Dormelia.Diagnostics.TraceMonitor.Licensing.MonitorLicenseProvider;
 
 namespace Dormelia.Diagnostics.TraceMonitor {
     /// <summary>
@@ -15,7 +14,7 @@ namespace Dormelia.Diagnostics.TraceMonitor {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public MyDataGridView() {
             LicenseManager.Validate(typeof(MyDataGridView));
-            ProtectionRuntime.Bootstrap.Initialize();
+            global::Licensing.Bootstrap.Initializer.EnsureInitialized();
         }
 
         /// <summary>

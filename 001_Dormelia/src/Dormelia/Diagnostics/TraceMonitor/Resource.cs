@@ -13,7 +13,7 @@ namespace Dormelia.Diagnostics.TraceMonitor
 	/// <summary>
 	/// Static access to localized strings and images. The private constructor stops instances.
 	/// </summary>
-	[LicenseProvider(typeof(Dormelia.Licensing.PublicKeyLicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public sealed class Resource
 	{
 		#region private members ...

@@ -4,14 +4,13 @@ namespace Dormelia.Diagnostics.TraceMonitor.ActivationService {
     using System.ComponentModel;
     using System.Xml.Serialization;
     using System.Web.Services.Protocols;
-    using LH2XsdCGIDUQANQtQxr;
     using System.Web.Services;
 
     [System.Web.Services.WebServiceBindingAttribute(Name="Activation", Namespace="http://licensing.vendor.example/")]
     [DebuggerStepThrough()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [LicenseProvider(typeof(A5iuuUC88yRnBnwObsi))]
+    [LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
     public class Activation : System.Web.Services.Protocols.SoapHttpClientProtocol {
         
         private System.Threading.SendOrPostCallback GetLicenseFileWSOperationCompleted;
@@ -23,8 +22,8 @@ namespace Dormelia.Diagnostics.TraceMonitor.ActivationService {
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public Activation() {
             LicenseManager.Validate(typeof(Activation));
-            jEFv6uzCnnfrcPlaac.PbqKmDiDMOaMeJGY3r.SLV0fFIsptsZtjvFft17();
-            this.Url = OBYcpdCp9LRWoK9oorm.XoVvxSCWAjnX8mTVd64.g0lWi7OQ1(112);
+            global::Licensing.Bootstrap.Initializer.EnsureInitialized();
+            this.Url = ProtectedStrings.StringTable.Get(112);
             if ((this.IsLocalFileSystemWebService(this.Url) == true)) {
                 this.UseDefaultCredentials = true;
                 this.useDefaultCredentialsSetExplicitly = false;
@@ -77,7 +76,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.ActivationService {
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://licensing.vendor.example/GetLicenseFile", RequestElementName="GetLicenseFile", RequestNamespace="http://licensing.vendor.example/", ResponseElementName="GetLicenseFileResponse", ResponseNamespace="http://licensing.vendor.example/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [return: System.Xml.Serialization.XmlElementAttribute("GetLicenseFileResult")]
         public ResponseMessage GetLicenseFileWS(string LicenseKey, string HardwareId) {
-            string methodName = OBYcpdCp9LRWoK9oorm.XoVvxSCWAjnX8mTVd64.g0lWi7OQ1(18);
+            string methodName = ProtectedStrings.StringTable.Get(18);
             object[] results;
             results = this.Invoke(methodName, new object[] {
                         LicenseKey,
@@ -95,7 +94,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.ActivationService {
             if ((this.GetLicenseFileWSOperationCompleted == null)) {
                 this.GetLicenseFileWSOperationCompleted = new System.Threading.SendOrPostCallback(this.OnGetLicenseFileWSOperationCompleted);
             }
-            string methodName = OBYcpdCp9LRWoK9oorm.XoVvxSCWAjnX8mTVd64.g0lWi7OQ1(54);
+            string methodName = ProtectedStrings.StringTable.Get(54);
             object[] parameters = new object[] {
                 LicenseKey,
                 HardwareId};
@@ -123,7 +122,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.ActivationService {
             }
             System.Uri wsUri = new System.Uri(url);
             if (((wsUri.Port >= 1024) 
-                        && (string.Compare(wsUri.Host, OBYcpdCp9LRWoK9oorm.XoVvxSCWAjnX8mTVd64.g0lWi7OQ1(90), System.StringComparison.OrdinalIgnoreCase) == 0))) {
+                        && (string.Compare(wsUri.Host, ProtectedStrings.StringTable.Get(90), System.StringComparison.OrdinalIgnoreCase) == 0))) {
                 return true;
             }
             return false;
@@ -137,13 +136,13 @@ namespace Dormelia.Diagnostics.TraceMonitor.ActivationService {
     [DebuggerStepThrough()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://licensing.vendor.example/")]
-    [LicenseProvider(typeof(A5iuuUC88yRnBnwObsi))]
+    [LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
     public class ResponseMessage {
 
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public ResponseMessage() {
             LicenseManager.Validate(typeof(ResponseMessage));
-            jEFv6uzCnnfrcPlaac.PbqKmDiDMOaMeJGY3r.SLV0fFIsptsZtjvFft17();
+            global::Licensing.Bootstrap.Initializer.EnsureInitialized();
         }
     }
     
@@ -152,7 +151,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.ActivationService {
     [DebuggerStepThrough()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://licensing.vendor.example/")]
-    [LicenseProvider(typeof(A5iuuUC88yRnBnwObsi))]
+    [LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
     public class ErrorResponseMessage : ResponseMessage {
 
         private string errorMessageField;
@@ -160,7 +159,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.ActivationService {
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public ErrorResponseMessage() {
             LicenseManager.Validate(typeof(ErrorResponseMessage));
-            jEFv6uzCnnfrcPlaac.PbqKmDiDMOaMeJGY3r.SLV0fFIsptsZtjvFft17();
+            global::Licensing.Bootstrap.Initializer.EnsureInitialized();
         }
         
         public string ErrorMessage {
@@ -180,7 +179,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.ActivationService {
     [DebuggerStepThrough()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://licensing.vendor.example/")]
-    [LicenseProvider(typeof(A5iuuUC88yRnBnwObsi))]
+    [LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
     public class DataResponseMessage : ResponseMessage {
         
         private byte[] dataField;
@@ -188,7 +187,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.ActivationService {
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         public DataResponseMessage() {
             LicenseManager.Validate(typeof(DataResponseMessage));
-            jEFv6uzCnnfrcPlaac.PbqKmDiDMOaMeJGY3r.SLV0fFIsptsZtjvFft17();
+            global::Licensing.Bootstrap.Initializer.EnsureInitialized();
         }
         
         [System.Xml.Serialization.XmlElementAttribute(DataType="base64Binary")]
@@ -207,7 +206,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.ActivationService {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
     [DebuggerStepThrough()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [LicenseProvider(typeof(A5iuuUC88yRnBnwObsi))]
+    [LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
     public class GetLicenseFileWSCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs {
         private object[] results;
 
@@ -215,7 +214,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.ActivationService {
         internal GetLicenseFileWSCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState) 
             : base(exception, cancelled, userState) {
             LicenseManager.Validate(typeof(GetLicenseFileWSCompletedEventArgs));
-            jEFv6uzCnnfrcPlaac.PbqKmDiDMOaMeJGY3r.SLV0fFIsptsZtjvFft17();
+            global::Licensing.Bootstrap.Initializer.EnsureInitialized();
             this.results = results;
         }
         

@@ -1,8 +1,8 @@
 namespace Dormelia.Diagnostics.TraceMonitor.Connectivity {
-    using System; using System.Runtime.CompilerServices; using System.ComponentModel; using LH2XsdCGIDUQANQtQxr;
+    using System; using System.Runtime.CompilerServices; using System.ComponentModel;
 
 
-    [LicenseProvider(typeof(A5iuuUC88yRnBnwObsi))]
+    [LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
     public class ActiveConnectionsChangedEventArgs : EventArgs {
         // Event arg used to raise events when the count of current connections changes.
         private int _count;
@@ -13,7 +13,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity {
             // licence for this type, so construction stops there and the count is never stored.
             LicenseManager.Validate(typeof(ActiveConnectionsChangedEventArgs));
             // This call runs only after validation has passed, and before the count is assigned.
-            jEFv6uzCnnfrcPlaac.PbqKmDiDMOaMeJGY3r.SLV0fFIsptsZtjvFft17();
+            global::Licensing.Bootstrap.Initializer.EnsureInitialized();
             _count = count;
         }
 

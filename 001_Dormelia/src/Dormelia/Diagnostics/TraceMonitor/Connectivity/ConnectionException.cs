@@ -11,7 +11,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
     /// Exception thrown if an error occurs in the connection manager
     /// </summary>
     /// 
-    [Serializable, LicenseProvider(typeof(TraceMonitorLicenseProvider))]
+    [Serializable, LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class ConnectionException 
 		:
 		ApplicationException

@@ -12,7 +12,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
     /// between modules
     /// </summary>
     /// 
-    [Serializable, LicenseProvider(typeof(TraceMonitorLicenseProvider))]
+    [Serializable, LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class ConnectionSettings 
 		:
 		ICloneable

@@ -11,7 +11,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
     /// TraceSvrCon connection status changed event argument
     /// </summary>
     /// 
-    [LicenseProvider(typeof(TraceMonitorLicenseProvider))]
+    [LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class ConnectionStatusChangedEventArgs 
 		:
 		EventArgs

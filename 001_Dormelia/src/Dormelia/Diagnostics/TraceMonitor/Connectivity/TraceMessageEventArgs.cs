@@ -12,7 +12,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
     /// TraceSvrCon trace message received event argument
     /// </summary>
     /// 
-    [LicenseProvider(typeof(TraceMonitorLicenseProvider))]
+    [LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class TraceMessageEventArgs 
 		:
 		EventArgs

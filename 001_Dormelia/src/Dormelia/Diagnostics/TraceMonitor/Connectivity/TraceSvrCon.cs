@@ -13,7 +13,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
     /// Represents a single remote listener connection
     /// </summary>
     /// 
-    [LicenseProvider(typeof(TraceMonitorLicenseProvider))]
+    [LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class TraceSvrCon 
 		: 
 		IDisposable

@@ -13,7 +13,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
     /// Manages available TraceSvrCon objects
     /// </summary>
     /// 
-    [LicenseProvider(typeof(TraceMonitorLicenseProvider))]
+    [LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class TraceSvrConMan 
     {
         #region Private data

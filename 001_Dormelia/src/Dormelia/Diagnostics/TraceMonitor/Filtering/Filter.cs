@@ -8,7 +8,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 	/// <summary>
 	/// Represents a Connectivity message filter.
 	/// </summary>
-	[LicenseProvider(typeof(Licensing.LicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class Filter
 	{
 		FilterSettings _filterSettings;

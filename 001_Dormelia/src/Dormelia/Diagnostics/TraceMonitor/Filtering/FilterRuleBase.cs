@@ -8,7 +8,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 	/// <summary>
 	/// Represents a base class for all filter rules.
 	/// </summary>
-	[LicenseProvider(typeof(Licensing.LicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public abstract class FilterRuleBase
 	{
 		TraceMessageItemType _assignedTraceItem;

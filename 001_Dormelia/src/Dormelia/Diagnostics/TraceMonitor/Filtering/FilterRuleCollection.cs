@@ -11,7 +11,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 	/// <summary>
 	/// Represents a collecion of filter rules.
 	/// </summary>
-	[LicenseProvider(typeof(Licensing.LicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	[XmlInclude(typeof(FilterRuleBase))]
 	[XmlInclude(typeof(FilterRuleString))]
 	[XmlInclude(typeof(FilterRuleLevel))]

@@ -9,7 +9,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 	/// <summary>
 	/// Represents a filter rule which applied to a <see cref="DateTime"/> object.
 	/// </summary>
-	[LicenseProvider(typeof(Licensing.LicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	[Serializable()]
 	public class FilterRuleDate : FilterRuleBase,IFilterRule, ICloneable
 	{
@@ -47,7 +47,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 			// throws.
 			_comparisonDate = DateTime.MinValue;
 			if(!RuleTypeAllowed(ruleType))
-				throw new FilterRuleTypeNotCompatibleException("FilterRuleNumber: The rule used, " + ruleType.ToString() + " is not allowed.");
+				throw new FilterRuleNotCompatibleException("FilterRuleNumber: The rule used, " + ruleType.ToString() + " is not allowed.");
 			_ruleType = ruleType;
 			_ruleDetail = detail;
 			_comparisonDate = comparisonDate;
@@ -64,7 +64,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 			set 
 			{
 				if(!RuleTypeAllowed(value))
-					throw new FilterRuleTypeNotCompatibleException("Filter.Rules.FilterRuleDate.RuleType: The rule used, " + value.ToString() + " is not allowed.");
+					throw new FilterRuleNotCompatibleException("Filter.Rules.FilterRuleDate.RuleType: The rule used, " + value.ToString() + " is not allowed.");
 				_ruleType = value;
 			}
 		}

@@ -10,7 +10,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 	/// <summary>
 	/// Represents a filter rule according to Levels in the <see cref="TraceLevel"/> enumeration.
 	/// </summary>
-	[LicenseProvider(typeof(Licensing.LicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	[Serializable()]
 	public class FilterRuleLevel : FilterRuleNumber,ICloneable
 	{

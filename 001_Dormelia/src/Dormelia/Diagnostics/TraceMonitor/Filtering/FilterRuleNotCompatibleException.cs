@@ -7,7 +7,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 	/// <summary>
 	/// Represents an exception which occurs when a rule is not compatible with another object.
 	/// </summary>
-	[LicenseProvider(typeof(Licensing.LicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	[Serializable()]
 	public class FilterRuleNotCompatibleException : ApplicationException
 	{

@@ -9,7 +9,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 	/// <summary>
 	/// Represents a filter rule according to integer based fields, for example ProcessID etc.
 	/// </summary>
-	[LicenseProvider(typeof(Licensing.LicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	[Serializable()]
 	public class FilterRuleNumber : FilterRuleBase,IFilterRule, ICloneable
 	{
@@ -41,7 +41,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 			// Rejects comparisons other than the five orderings and None before any field is
 			// stored.
 			if(!RuleTypeAllowed(ruleType))
-				throw new FilterRuleTypeNotCompatibleException("FilterRuleNumber: The rule used, " + ruleType.ToString() + " is not allowed.");
+				throw new FilterRuleNotCompatibleException("FilterRuleNumber: The rule used, " + ruleType.ToString() + " is not allowed.");
 			_ruleType = ruleType;
 			_comparisonNumber = comparisonNumber;
 		}
@@ -59,7 +59,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 				// The setter applies the same check as the constructor, so a disallowed type can
 				// never be stored through either path.
 				if(!RuleTypeAllowed(value))
-					throw new FilterRuleTypeNotCompatibleException("Dormelia.Diagnostics.TraceMonitor.Rules.FilterRuleNumber.RuleType: The rule used, " + value.ToString() + " is not allowed.");
+					throw new FilterRuleNotCompatibleException("Dormelia.Diagnostics.TraceMonitor.Rules.FilterRuleNumber.RuleType: The rule used, " + value.ToString() + " is not allowed.");
 				_ruleType =value;
 			}
 		}

@@ -8,7 +8,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 	/// Represents in exception which occurs when an attempt is made to add a non IFilterRule object
 	/// to an <see cref="FilterRuleCollection"/>.
 	/// </summary>
-	[LicenseProvider(typeof(Licensing.LicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	[Serializable()]
 	public class FilterRulesOnlyException : ApplicationException
 	{

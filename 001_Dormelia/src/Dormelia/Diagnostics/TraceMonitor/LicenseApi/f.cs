@@ -4,11 +4,11 @@ namespace Dormelia.Diagnostics.TraceMonitor.LicenseApi
 {
     internal enum HardwareBand
     {
-        [IntelliLock.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
+        [System.Reflection.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
         Inbuilt,
-        [IntelliLock.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
+        [System.Reflection.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
         ExternalAssembly,
-        [IntelliLock.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
+        [System.Reflection.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
         HDD
     }
 }
@@ -16,28 +16,27 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
 {
     internal enum LicenseState
     {
-        [IntelliLock.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
+        [System.Reflection.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
         NotChecked,
-        [IntelliLock.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
+        [System.Reflection.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
         Licensed,
-        [IntelliLock.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
+        [System.Reflection.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
         EvaluationMode,
-        [IntelliLock.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
+        [System.Reflection.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
         EvaluationExpired,
-        [IntelliLock.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
+        [System.Reflection.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
         LicenseFileNotFound,
-        [IntelliLock.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
+        [System.Reflection.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
         HardwareNotMatched,
-        [IntelliLock.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
+        [System.Reflection.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
         InvalidSignature,
-        [IntelliLock.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
+        [System.Reflection.Obfuscation( Exclude = true, StripAfterObfuscation = false )]
         ServerValidationFailed
     }
 }
 namespace Dormelia.Diagnostics.TraceMonitor.ActivationService
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Web.Services", "2.0.50727.3053")]
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public delegate void GetLicenseFileWSCompletedEventHandler(object sender, GetLicenseFileWSCompletedEventArgs e);
 }
 namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
@@ -45,13 +44,11 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
     /// <summary>
     /// A delegate for handling active-connection-change events
     /// </summary>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public delegate void ActiveConnectionsChangedEventHandler(object sender, ActiveConnectionsChangedEventArgs e);
 
     /// <summary>
     /// Connection status
     /// </summary>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public enum ConnectionStatus
     {
         /// <summary>
@@ -71,13 +68,11 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
     /// <summary>
     /// A delegate for handling connect-status-change events
     /// </summary>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public delegate void ConnectionStatusChangedEventHandler(object sender, ConnectionStatusChangedEventArgs e);
 
     /// <summary>
     /// A delegate for handling trace-message-received events
     /// </summary>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public delegate void TraceMessageReceivedEventHandler(object sender, TraceMessageEventArgs e);
 }
 
@@ -86,7 +81,6 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
     /// <summary>
     /// Filter types
     /// </summary>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public enum FilterRuleType
     {
         /// <summary>
@@ -122,7 +116,6 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
     /// <summary>
     /// Describes public access to a single filter rule
     /// </summary>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public interface IFilterRule : ICloneable
     {
         /// <summary>
@@ -175,7 +168,6 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
     /// <summary>
     /// Provides a list of date detail types
     /// </summary>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public enum FilterRuleDateDetail
     {
         /// <summary>
@@ -199,7 +191,6 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
     /// <summary>
     /// Event type handling passed messages
     /// </summary>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public delegate void TraceMessagePassedFilterEventHandler(object sender, Dormelia.Diagnostics.TraceMonitor.Connectivity.TraceMessageEventArgs e);
 }
 
@@ -208,7 +199,6 @@ namespace Dormelia.Diagnostics.TraceMonitor.Messaging
     /// <summary>
     /// Handles message count event arg
     /// </summary>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public delegate void MessageCountChangedEventHandler(object sender, MessageCountEventArgs e);
 }
 
@@ -219,7 +209,6 @@ namespace Dormelia.Diagnostics.TraceMonitor.Presentation
     /// </summary>
     /// <param name="sender">sender of event</param>
     /// <param name="e">additional event arg object</param>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public delegate void SortingChangedEventHandler(object sender, EventArgs e);
 }
 
@@ -228,7 +217,6 @@ namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
     /// <summary>
     /// Message routing type
     /// </summary>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public enum MessageRouting
     {
         /// <summary>
@@ -255,7 +243,6 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
     /// <summary>
     /// Dialog button set
     /// </summary>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public enum DialogButtons
     {
         /// <summary>
@@ -295,7 +282,6 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
     /// <summary>
     /// Dialog icon set
     /// </summary>
-    [System.ComponentModel.LicenseProviderAttribute( typeof( Dormelia.Diagnostics.TraceMonitor.LicenseApi.LicenseManager ) )]
     public enum DialogIcon
     {
         /// <summary>

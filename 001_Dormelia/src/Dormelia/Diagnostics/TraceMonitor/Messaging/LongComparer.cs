@@ -8,7 +8,7 @@ using System.ComponentModel;
 using System.Xml.Schema;
 using System.Security.Cryptography;
 using ProtectedStrings;
-using TraceLicenseProvider = Licensing.TraceLicenseProvider;
+using TraceLicenseProvider = Dormelia.Diagnostics.TraceMonitor.Licensing.MonitorLicenseProvider;
 namespace Dormelia.Diagnostics.TraceMonitor.Messaging {
 /// <summary>
 /// Orders boxed long keys by value so a SortedList keyed on tick counts sorts in time order. Both
@@ -20,7 +20,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Messaging {
 CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.
 
 NoInlining)]public LongComparer(){LicenseManager.Validate(typeof(LongComparer));
-ProtectionRuntime.Bootstrap.Initialize();}
+global::Licensing.Bootstrap.Initializer.EnsureInitialized();}
 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.
 MethodImplOptions.NoInlining)]public int Compare(object x, object y){long first=(long)x;long second=(long)y;return 
 first.CompareTo(second);}}}

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Xml.Schema;
-using TraceLicenseProvider = Licensing.TraceLicenseProvider;
+using TraceLicenseProvider = Dormelia.Diagnostics.TraceMonitor.Licensing.MonitorLicenseProvider;
 namespace Dormelia.Diagnostics.TraceMonitor.Messaging {
 /// <summary>
 /// Carries the message count of a store at the moment MessageCountChanged is raised. The value is
@@ -13,6 +13,6 @@ MessageCountEventArgs: EventArgs {
 private int _count;[System.Runtime.CompilerServices.MethodImpl(System.Runtime.
 CompilerServices.MethodImplOptions.NoInlining)]public MessageCountEventArgs(
 int count){LicenseManager.Validate(typeof(MessageCountEventArgs));
-ProtectionRuntime.Bootstrap.Initialize();_count=count;}public 
+global::Licensing.Bootstrap.Initializer.EnsureInitialized();_count=count;}public 
 int Count{[System.Runtime.CompilerServices.MethodImpl(System.Runtime.
 CompilerServices.MethodImplOptions.NoInlining)]get{return _count;}}}}

@@ -7,7 +7,7 @@ using System.ComponentModel;
 using System.Xml;
 using System.Xml.Serialization;
 using ProtectedStrings;
-using TraceLicenseProvider = Licensing.TraceLicenseProvider;
+using TraceLicenseProvider = Dormelia.Diagnostics.TraceMonitor.Licensing.MonitorLicenseProvider;
 namespace Dormelia.Diagnostics.TraceMonitor.Messaging {
 /// <summary>
 /// Holds trace messages keyed by MessageID in a Hashtable. It raises events on add, clear and count
@@ -19,23 +19,23 @@ private Hashtable _internalMessages;private Guid _storeID;private
 MessageStoreSettings _settings;private bool _dirty;
 [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.
 MethodImplOptions.NoInlining)]public MessageStore(){LicenseManager.Validate(typeof(
-MessageStore));ProtectionRuntime.Bootstrap.Initialize();
+MessageStore));global::Licensing.Bootstrap.Initializer.EnsureInitialized();
 // A new store gets a fresh random ID, so two default-built stores never share a StoreID.
 _internalMessages=new Hashtable();_storeID=Guid.Empty;_storeID=Guid.NewGuid()
 ;_settings=new MessageStoreSettings();}[System.Runtime.CompilerServices.
 MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 public MessageStore(Guid storeID){LicenseManager.Validate(typeof(
-MessageStore));ProtectionRuntime.Bootstrap.Initialize();
+MessageStore));global::Licensing.Bootstrap.Initializer.EnsureInitialized();
 _internalMessages=new Hashtable();_storeID=Guid.Empty;_storeID=storeID;
 _settings=new MessageStoreSettings();}[System.Runtime.CompilerServices.
 MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 public MessageStore(Guid storeID,MessageStoreSettings settings): this(storeID)
 {LicenseManager.Validate(typeof(MessageStore));
-ProtectionRuntime.Bootstrap.Initialize();_settings=
+global::Licensing.Bootstrap.Initializer.EnsureInitialized();_settings=
 settings;}[System.Runtime.CompilerServices.MethodImpl(System.Runtime.
 CompilerServices.MethodImplOptions.NoInlining)]public MessageStore(
 MessageStoreSettings settings): this(){LicenseManager.Validate(typeof(
-MessageStore));ProtectionRuntime.Bootstrap.Initialize();
+MessageStore));global::Licensing.Bootstrap.Initializer.EnsureInitialized();
 _settings=settings;}
 #region MessageReceived Event
 private TraceMessageReceivedEventHandler MessageReceivedEvent;public event

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Specialized;
 using System.ComponentModel;
-using TraceLicenseProvider = Licensing.TraceLicenseProvider;
+using TraceLicenseProvider = Dormelia.Diagnostics.TraceMonitor.Licensing.MonitorLicenseProvider;
 namespace Dormelia.Diagnostics.TraceMonitor.Messaging {
 /// <summary>
 /// Keeps stores by their Guid. The indexer returns null for an unknown key instead of throwing.
@@ -10,7 +10,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Messaging {
 private HybridDictionary _stores;[System.Runtime.CompilerServices.MethodImpl(System.
 Runtime.CompilerServices.MethodImplOptions.NoInlining)]public 
 MessageStoreMan(){LicenseManager.Validate(typeof(MessageStoreMan));
-ProtectionRuntime.Bootstrap.Initialize();_stores=new 
+global::Licensing.Bootstrap.Initializer.EnsureInitialized();_stores=new 
 HybridDictionary();}public MessageStore this[Guid key]{[System.Runtime.
 CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.
 NoInlining)]get{MessageStore ret=null;if(_stores.Contains(key))ret=(MessageStore)

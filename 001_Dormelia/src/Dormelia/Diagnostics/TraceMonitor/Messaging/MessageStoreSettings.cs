@@ -2,7 +2,7 @@ using System;
 using Microsoft.Win32;
 using System.ComponentModel;
 using ProtectedStrings;
-using TraceLicenseProvider = Licensing.TraceLicenseProvider;
+using TraceLicenseProvider = Dormelia.Diagnostics.TraceMonitor.Licensing.MonitorLicenseProvider;
 namespace Dormelia.Diagnostics.TraceMonitor.Messaging {
 [Serializable][LicenseProvider(typeof(TraceLicenseProvider))] public class 
 MessageStoreSettings: ICloneable {
@@ -15,11 +15,11 @@ MethodImplOptions.NoInlining)]public MessageStoreSettings(): this(false,0){
 // Chains to the two-argument constructor, so validation and initialization run twice on a default
 // build.
 LicenseManager.Validate(typeof(MessageStoreSettings));
-ProtectionRuntime.Bootstrap.Initialize();}[System.Runtime.
+global::Licensing.Bootstrap.Initializer.EnsureInitialized();}[System.Runtime.
 CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.
 NoInlining)]public MessageStoreSettings(bool rollOverEnabled,int rollOverLimit){
 LicenseManager.Validate(typeof(MessageStoreSettings));
-ProtectionRuntime.Bootstrap.Initialize();_rollOverEnabled=
+global::Licensing.Bootstrap.Initializer.EnsureInitialized();_rollOverEnabled=
 rollOverEnabled;_rollOverLimit=rollOverLimit;}public bool RollOverEnabled{[System.
 Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.
 MethodImplOptions.NoInlining)]get{return _rollOverEnabled;}[System.Runtime.

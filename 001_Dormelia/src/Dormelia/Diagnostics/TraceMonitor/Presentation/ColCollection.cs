@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using ProtectedStrings;
-using TraceLicenseProvider = Licensing.TraceLicenseProvider;
+using TraceLicenseProvider = Dormelia.Diagnostics.TraceMonitor.Licensing.MonitorLicenseProvider;
 namespace Dormelia.Diagnostics.TraceMonitor.Presentation {
 /// <summary>
 /// Ordered list of grid column definitions. XmlInclude lets XmlSerializer handle the ColItem
@@ -18,8 +18,7 @@ public class ColCollection: ICollection, IEnumerable, IList, ICloneable {
 /// </summary>
 private ArrayList _cols;[System.Runtime.CompilerServices.MethodImpl(System.Runtime.
 CompilerServices.MethodImplOptions.NoInlining)]public ColCollection(){LicenseManager.
-Validate(typeof(ColCollection));ProtectionRuntime.Bootstrap.
-Initialize();_cols=new ArrayList();}[System.Runtime.CompilerServices.
+Validate(typeof(ColCollection));global::Licensing.Bootstrap.Initializer.EnsureInitialized();_cols=new ArrayList();}[System.Runtime.CompilerServices.
 MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]public 
 void Add(ColItem value){_cols.Add(value);}[System.Runtime.CompilerServices.
 MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]public 

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using ProtectedStrings;
-using TraceLicenseProvider = Licensing.TraceLicenseProvider;
+using TraceLicenseProvider = Dormelia.Diagnostics.TraceMonitor.Licensing.MonitorLicenseProvider;
 namespace Dormelia.Diagnostics.TraceMonitor.Presentation {
 /// <summary>
 /// One grid column: its caption, the message field it shows, and its width. DisplayName is checked
@@ -11,14 +11,13 @@ namespace Dormelia.Diagnostics.TraceMonitor.Presentation {
 ICloneable{private string _displayName;private TraceMessageItemType _itemType;private 
 int _width;[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.
 MethodImplOptions.NoInlining)]public ColItem(): this("",
-TraceMessageItemType.Unknown,0){LicenseManager.Validate(typeof(ColItem));
+TraceMessageItemType.None,0){LicenseManager.Validate(typeof(ColItem));
 // The parameterless constructor exists for serialization. It gives an empty caption, Unknown type
 // and width 0.
-ProtectionRuntime.Bootstrap.Initialize();}[System.Runtime.
+global::Licensing.Bootstrap.Initializer.EnsureInitialized();}[System.Runtime.
 CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.
 NoInlining)]public ColItem(string displayName,TraceMessageItemType itemType,int 
-width){LicenseManager.Validate(typeof(ColItem));ProtectionRuntime.Bootstrap.
-Initialize();if(displayName==null)throw new 
+width){LicenseManager.Validate(typeof(ColItem));global::Licensing.Bootstrap.Initializer.EnsureInitialized();if(displayName==null)throw new 
 ArgumentNullException(StringTable.Get(10378),StringTable.Get(10404));
 // Width is stored as given, with no range check, so zero or negative values pass through
 // unchanged.

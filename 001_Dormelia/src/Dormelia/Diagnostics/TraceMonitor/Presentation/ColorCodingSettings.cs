@@ -12,7 +12,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Presentation
 	/// value.
 	/// </summary>
 	[Serializable]
-	[LicenseProvider(typeof(Dormelia.Licensing.PublicKeyLicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class ColorCodingSettings : ICloneable
 	{
 		#region private members ...
@@ -219,7 +219,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Presentation
 	/// constructor. Moves append to the end of the target list.
 	/// </summary>
 	[Serializable]
-	[LicenseProvider(typeof(Dormelia.Licensing.PublicKeyLicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class ColumnSettings : ICloneable
 	{
 		#region private members ...

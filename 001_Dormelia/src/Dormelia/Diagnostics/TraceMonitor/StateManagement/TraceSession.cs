@@ -13,7 +13,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
 	/// local trace server, providing persistence for trace messages as they are received, and allowing for the
 	/// filtering and presentation of trace messages from a particular connection.
 	/// </summary>
-	[System.ComponentModel.LicenseProvider(typeof(DotNetWidgets.DefaultLicenseProvider))]
+	[System.ComponentModel.LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public partial class TraceSession : ICloneable
 	{
 		private Guid _guid;

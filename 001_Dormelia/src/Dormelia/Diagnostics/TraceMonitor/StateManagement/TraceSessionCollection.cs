@@ -8,7 +8,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
 	/// <summary>
 	/// This class represents a collection of trace sessions.
 	/// </summary>
-	[System.ComponentModel.LicenseProvider(typeof(DotNetWidgets.DefaultLicenseProvider))]
+	[System.ComponentModel.LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class TraceSessionCollection : ICollection, ICloneable
 	{
 		/// <summary>

@@ -4,7 +4,7 @@ using System.ComponentModel;
 namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
 {
 	[Serializable]
-	[LicenseProvider(typeof(DotNetWidgets.DefaultLicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class XmlDeserializationException : ApplicationException
 	{
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -10,7 +10,7 @@ using Crownwood.Magic.Menus;
 
 namespace Dormelia.Diagnostics.TraceMonitor.UI
 {
-	[LicenseProvider(typeof(ProductLicenseProvider))]
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class CtrlDetails : System.Windows.Forms.UserControl
 	{
 		private System.ComponentModel.IContainer components;
@@ -50,7 +50,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			// Validate license at the start of the control's constructor
 			System.ComponentModel.LicenseManager.Validate( typeof ( CtrlDetails ) );
 			
-			RuntimeInitializer.Initialize( );
+			global::Licensing.Bootstrap.Initializer.EnsureInitialized();
 			
 			this._messageItemLevel = Resource.GetString(StringTable.Get(13396));
 

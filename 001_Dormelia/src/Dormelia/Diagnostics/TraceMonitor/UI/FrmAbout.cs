@@ -8,7 +8,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 	/// <summary>
 	/// FrmAbout: shows information about the trace monitor tool.
 	/// </summary>
-	[System.ComponentModel.LicenseProvider(typeof(DotNetWidgets.WidgetsLicenseProvider))]
+	[System.ComponentModel.LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
 	public class FrmAbout : System.Windows.Forms.Form
 	{
 		/// <summary>
@@ -474,60 +474,60 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 		{
 			// The first chain only sets the expiration text. The registration-code checks below
 			// set the type, and for EvaluationExpired they replace the expiration with "Expired".
-			if( Licensee.GetInstance().GetRegistrationCode() == RegistrationCodes.Licensed )
+			if( MonitorLicenseContext.GetCurrent().GetLicenseStatus() == Connectivity.LicenseState.Licensed )
 			{
 				lblLicenseExpiration.Text = "N/A";
 			}
-			else if( Licensee.GetInstance().HaveForceDemo() == true &&
-				Licensee.GetInstance().IsNotExpired() == true )
+			else if( MonitorLicenseContext.GetCurrent().IsCompensationEvaluation() == true &&
+				MonitorLicenseContext.GetCurrent().HasExpirationDate() == true )
 			{
 				// Calc the force shutdown time
-				if( Licensee.GetInstance().GetForceShutdownTime() >
-					DateTime.Now.AddDays( Licensee.GetInstance().GetForceShutDownDays() ) == true )
+				if( MonitorLicenseContext.GetCurrent().GetExpirationDate() >
+					DateTime.Now.AddDays( MonitorLicenseContext.GetCurrent().GetEvaluationDays() ) == true )
 				{
 					// The days left are the force-shutdown days minus the demo days. For example,
 					// 30 - 12 gives "18 day(s) left."
 					lblLicenseExpiration.Text =
-						Convert.ToString( Licensee.GetInstance().GetForceShutDownDays() -
-						Licensee.GetInstance().GetDemoDays() ) + " day(s) left.";
+						Convert.ToString( MonitorLicenseContext.GetCurrent().GetEvaluationDays() -
+						MonitorLicenseContext.GetCurrent().GetElapsedEvaluationDays() ) + " day(s) left.";
 
 				}
 				else
 				{
 					// Display the expire time
 					lblLicenseExpiration.Text =
-						Licensee.GetInstance().GetForceShutdownTime().ToShortDateString();
+						MonitorLicenseContext.GetCurrent().GetExpirationDate().ToShortDateString();
 				}
 			}
-			else if( Licensee.GetInstance().HaveForceDemo() == true &&
-				Licensee.GetInstance().IsNotExpired() == false )
+			else if( MonitorLicenseContext.GetCurrent().IsCompensationEvaluation() == true &&
+				MonitorLicenseContext.GetCurrent().HasExpirationDate() == false )
 			{
 				lblLicenseExpiration.Text = Convert.ToString(
-					Licensee.GetInstance().GetForceShutDownDays() -
-					Licensee.GetInstance().GetDemoDays() ) + " day(s) left.";
+					MonitorLicenseContext.GetCurrent().GetEvaluationDays() -
+					MonitorLicenseContext.GetCurrent().GetElapsedEvaluationDays() ) + " day(s) left.";
 			}
-			else if( Licensee.GetInstance().IsNotExpired() == true &&
-				Licensee.GetInstance().HaveForceDemo() == false)
+			else if( MonitorLicenseContext.GetCurrent().HasExpirationDate() == true &&
+				MonitorLicenseContext.GetCurrent().IsCompensationEvaluation() == false)
 			{
-				lblLicenseExpiration.Text = Licensee.GetInstance().GetForceShutdownTime().ToShortDateString();
+				lblLicenseExpiration.Text = MonitorLicenseContext.GetCurrent().GetExpirationDate().ToShortDateString();
 			}
 
-			if( Licensee.GetInstance().GetRegistrationCode() ==
-				RegistrationCodes.EvaluationMode  )
+			if( MonitorLicenseContext.GetCurrent().GetLicenseStatus() ==
+				Connectivity.LicenseState.EvaluationMode  )
 			{
 				lblLicenseType.Text = "Demo";
 				// Demo mode returns early, so the code's own name is never shown for it.
 				return;
 			}
-			else if( Licensee.GetInstance().GetRegistrationCode() ==
-				RegistrationCodes.EvaluationExpired )
+			else if( MonitorLicenseContext.GetCurrent().GetLicenseStatus() ==
+				Connectivity.LicenseState.EvaluationExpired )
 			{
-				lblLicenseType.Text = Licensee.GetInstance().GetRegistrationCode().ToString();
+				lblLicenseType.Text = MonitorLicenseContext.GetCurrent().GetLicenseStatus().ToString();
 				lblLicenseExpiration.Text = "Expired";
 				return;
 			}
 			// Any other registration code is shown by its enum name.
-			lblLicenseType.Text = Licensee.GetInstance().GetRegistrationCode().ToString();
+			lblLicenseType.Text = MonitorLicenseContext.GetCurrent().GetLicenseStatus().ToString();
 		}
 		#endregion
 

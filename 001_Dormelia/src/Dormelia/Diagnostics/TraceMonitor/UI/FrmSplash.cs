@@ -73,7 +73,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 
 			lblHardwareId.Text = LicenseServiceManager.GetHardwareId();
 
-			if (MonitorLicenseContext.GetCurrent().GetLicenseStatus() == Dormelia.Diagnostics.TraceMonitor.Licensing.LicenseStatus.Licensed)
+			if (MonitorLicenseContext.GetCurrent().GetLicenseStatus() == Connectivity.LicenseState.Licensed)
 				this.lblLicenseExpiration.Text = "FrmSplash.LicenseExpirationTag.Perpetual";
 			else if (MonitorLicenseContext.GetCurrent().IsCompensationEvaluation() && MonitorLicenseContext.GetCurrent().HasExpirationDate())
 			{
@@ -89,11 +89,11 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			else if (MonitorLicenseContext.GetCurrent().HasExpirationDate() && ! MonitorLicenseContext.GetCurrent().IsCompensationEvaluation())
 				this.lblLicenseExpiration.Text = MonitorLicenseContext.GetCurrent().GetExpirationDate().ToShortDateString();
 
-			if (MonitorLicenseContext.GetCurrent().GetLicenseStatus() == Dormelia.Diagnostics.TraceMonitor.Licensing.LicenseStatus.EvaluationMode)
+			if (MonitorLicenseContext.GetCurrent().GetLicenseStatus() == Connectivity.LicenseState.EvaluationMode)
 			{
 				this.lblLicenseType.Text = "FrmSplash.LicenseType.Evaluation";
 			}
-			else if (MonitorLicenseContext.GetCurrent().GetLicenseStatus() == Dormelia.Diagnostics.TraceMonitor.Licensing.LicenseStatus.EvaluationExpired)
+			else if (MonitorLicenseContext.GetCurrent().GetLicenseStatus() == Connectivity.LicenseState.EvaluationExpired)
 			{
 				this.lblLicenseType.Text = MonitorLicenseContext.GetCurrent().GetLicenseStatus().ToString();
 				this.lblLicenseExpiration.Text = "FrmSplash.LicenseExpirationTag.Evaluation";
