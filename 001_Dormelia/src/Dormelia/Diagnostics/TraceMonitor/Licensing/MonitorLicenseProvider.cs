@@ -17,7 +17,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Licensing
 			if (state == LicenseState.Licensed || state == LicenseState.EvaluationMode)
 				return new MonitorLicense(state.ToString());
 			if (allowExceptions)
-				throw new LicenseException(type, instance);
+				throw new LicenseException(type);
 			return null;
 		}
 

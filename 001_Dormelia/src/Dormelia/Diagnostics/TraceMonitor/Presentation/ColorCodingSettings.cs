@@ -229,6 +229,14 @@ namespace Dormelia.Diagnostics.TraceMonitor.Presentation
 		#endregion
 
 		#region constructors ...
+		/// <summary>
+		/// Empty column lists; used by new profiles and by the XmlSerializer.
+		/// </summary>
+		public ColumnSettings() : this(new ColCollection(), new ColCollection())
+		{
+			LicenseManager.Validate(typeof(ColumnSettings));
+		}
+
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public ColumnSettings(ColCollection availableColumns, ColCollection selectedColumns)
 		{

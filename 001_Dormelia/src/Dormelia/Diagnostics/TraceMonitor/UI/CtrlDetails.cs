@@ -6,6 +6,7 @@ using System.Text;
 using System.Configuration;
 
 using Crownwood.Magic.Menus;
+using ProtectedStrings;
 
 
 namespace Dormelia.Diagnostics.TraceMonitor.UI

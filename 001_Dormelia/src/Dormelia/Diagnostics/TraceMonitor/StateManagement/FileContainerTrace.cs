@@ -1,0 +1,50 @@
+using System;
+using System.ComponentModel;
+using Dormelia.Diagnostics.TraceMonitor.Messaging;
+
+namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
+{
+	/// <summary>
+	/// A trace file: the trace profile and its stored messages as XML.
+	/// </summary>
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
+	public class FileContainerTrace
+	{
+		private TraceProfile _profile;
+		private MessageStore _store;
+
+		public FileContainerTrace()
+		{
+			LicenseManager.Validate(typeof(FileContainerTrace));
+		}
+
+		public FileContainerTrace(TraceProfile profile, MessageStore store)
+		{
+			LicenseManager.Validate(typeof(FileContainerTrace));
+			_profile = profile;
+			_store = store;
+		}
+
+		public TraceProfile Profile
+		{
+			get { return _profile; }
+			set { _profile = value; }
+		}
+
+		public MessageStore Store
+		{
+			get { return _store; }
+			set { _store = value; }
+		}
+
+		public void SaveToFile(string fileName)
+		{
+			FileContainerTemplate.Save(this, fileName);
+		}
+
+		public static FileContainerTrace FromFile(string fileName)
+		{
+			return (FileContainerTrace)FileContainerTemplate.Load(typeof(FileContainerTrace), fileName);
+		}
+	}
+}

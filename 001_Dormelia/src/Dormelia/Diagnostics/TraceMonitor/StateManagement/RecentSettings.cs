@@ -1,0 +1,57 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Xml.Serialization;
+
+namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
+{
+	/// <summary>
+	/// Settings the monitor keeps between runs, in a file of the user's.
+	/// </summary>
+	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
+	public class RecentSettings
+	{
+		private int _recentSequentialNumber = 1;
+
+		public RecentSettings()
+		{
+			LicenseManager.Validate(typeof(RecentSettings));
+		}
+
+		/// <summary>
+		/// Number of the next raw message session.
+		/// </summary>
+		public int RecentSequentialNumber
+		{
+			get { return _recentSequentialNumber; }
+			set { _recentSequentialNumber = value; }
+		}
+
+		private static string FileName
+		{
+			get
+			{
+				return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+					"Dormelia.TraceMonitor"), "RecentSettings.xml");
+			}
+		}
+
+		/// <summary>
+		/// Reads the user's settings; new settings when there are none yet.
+		/// </summary>
+		public static RecentSettings Load()
+		{
+			if (!File.Exists(FileName))
+				return new RecentSettings();
+			using (FileStream stream = File.OpenRead(FileName))
+				return (RecentSettings)new XmlSerializer(typeof(RecentSettings)).Deserialize(stream);
+		}
+
+		public void Save()
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(FileName));
+			using (FileStream stream = File.Create(FileName))
+				new XmlSerializer(typeof(RecentSettings)).Serialize(stream, this);
+		}
+	}
+}
