@@ -15,15 +15,23 @@ namespace Dormelia.Diagnostics
 			Unsubscribe();
 			_callback = callback;
 			_traceSvr = (ITraceSvr)Activator.GetObject(typeof(ITraceSvr), url);
-			SubsriptionDelegate del = new SubsriptionDelegate(_traceSvr.Subscribe);
-			IAsyncResult ar = del.BeginInvoke(_myTraceHandler, null, null);
-			if (!ar.AsyncWaitHandle.WaitOne(_asyncCallTimeout, false))
-			{
-				_traceSvr = null;
-				throw new TimeoutException("TraceSvr did not answer the subscription at " + url);
-			}
-			del.EndInvoke(ar);
+			// Connected before the server knows the handler: MyTraceHandler drops the subscription
+			// of a sink that is not connected, and a first message may come before EndInvoke returns.
 			_connected = true;
+			try
+			{
+				SubsriptionDelegate del = new SubsriptionDelegate(_traceSvr.Subscribe);
+				IAsyncResult ar = del.BeginInvoke(_myTraceHandler, null, null);
+				if (!ar.AsyncWaitHandle.WaitOne(_asyncCallTimeout, false))
+					throw new TimeoutException("TraceSvr did not answer the subscription at " + url);
+				del.EndInvoke(ar);
+			}
+			catch (Exception)
+			{
+				_connected = false;
+				_traceSvr = null;
+				throw;
+			}
 		}
 
 		/// <summary>

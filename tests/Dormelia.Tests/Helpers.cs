@@ -109,15 +109,10 @@ namespace Dormelia.Tests
 		{
 			string attrs = "";
 			for (int i = 0; i < attributes.Length; i += 2)
-				attrs += "<attribute name='" + attributes[i] + "' value='" + SecurityElementEscape(attributes[i + 1]) + "' />";
+				attrs += "<attribute name='" + attributes[i] + "' value='" + System.Security.SecurityElement.Escape(attributes[i + 1]) + "' />";
 			string assembly = type.StartsWith("Dormelia.Tests") ? "Dormelia.Tests" : "Dormelia.Diagnostics";
 			return "<publisher key='" + Guid.NewGuid().ToString("N") + "' mode='On' assembly='" + assembly + "' type='" + type +
 				"'><attributes>" + attrs + "</attributes><filters><filter type='*' level='4' /></filters></publisher>";
-		}
-
-		private static string SecurityElementEscape(string s)
-		{
-			return System.Security.SecurityElement.Escape(s);
 		}
 
 		public static TraceMessage Message(string body, TraceLevel level = TraceLevel.Information)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml;
 using Dormelia.Diagnostics;
 using Dormelia.Diagnostics.TraceSvrStub;
@@ -221,6 +222,32 @@ namespace Dormelia.Tests
 			{
 				manager.EndWork();
 				if (!stopped) host.Stop();
+			}
+		}
+
+		[Fact]
+		public void Subscribe_StaysSubscribedWhenMessagesArriveWhileSubscribing()
+		{
+			TraceSvrHost host = TraceSvrHost.Start(0);
+			ITraceSvr server = (ITraceSvr)Activator.GetObject(typeof(ITraceSvr), host.Url);
+			bool stop = false;
+			Thread flood = new Thread(() => { while (!Volatile.Read(ref stop)) server.Publish(new TraceMessage("flood", "", TraceLevel.Error)); });
+			flood.Start();
+			try
+			{
+				for (int i = 0; i < 10; i++)
+				{
+					TraceEventSink sink = new TraceEventSink();
+					sink.Subscribe((sender, msg) => { }, host.Url);
+					Assert.True(sink.Connected);
+					sink.Unsubscribe();
+				}
+			}
+			finally
+			{
+				Volatile.Write(ref stop, true);
+				flood.Join();
+				host.Stop();
 			}
 		}
 	}
