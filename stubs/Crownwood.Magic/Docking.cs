@@ -246,6 +246,8 @@ namespace Crownwood.Magic.Docking
 			close.Width		 = 20;
 			close.Text		 = "x";
 			close.FlatStyle	 = FlatStyle.Flat;
+			close.BackColor	 = SystemColors.Control;
+			close.ForeColor	 = SystemColors.ControlText;
 			close.Click		+= delegate { HideContent(content); };
 
 			header.Controls.Add(caption);
