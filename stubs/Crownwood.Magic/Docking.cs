@@ -241,13 +241,12 @@ namespace Crownwood.Magic.Docking
 			caption.ForeColor = SystemColors.ActiveCaptionText;
 			caption.TextAlign = ContentAlignment.MiddleLeft;
 
-			Button close	 = new Button();
+			Label close		 = new Label();
 			close.Dock		 = DockStyle.Right;
 			close.Width		 = 20;
 			close.Text		 = "x";
-			close.FlatStyle	 = FlatStyle.Flat;
-			close.BackColor	 = SystemColors.Control;
-			close.ForeColor	 = SystemColors.ControlText;
+			close.TextAlign	 = ContentAlignment.MiddleCenter;
+			close.ForeColor	 = SystemColors.ActiveCaptionText;
 			close.Click		+= delegate { HideContent(content); };
 
 			header.Controls.Add(caption);

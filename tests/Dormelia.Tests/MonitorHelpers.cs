@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using Dormelia.Diagnostics.TraceMonitor;
+using Dormelia.Diagnostics.TraceMonitor.Connectivity;
+using Dormelia.Diagnostics.TraceMonitor.StateManagement;
+using Dormelia.Diagnostics.TraceMonitor.UI;
+using Licensing.Core;
+
+namespace Dormelia.Tests
+{
+	/// <summary>
+	/// Starts the Trace Monitor behind its licence check, as a test's own call.
+	/// </summary>
+	internal sealed class Monitor : IDisposable
+	{
+		public readonly FrmMain Form;
+
+		public Monitor()
+		{
+			Grant(LicenseState.Licensed);
+			Form = new FrmMain();
+			Form.Show();
+			Application.DoEvents();
+		}
+
+		public Controller Controller
+		{
+			get { return Form.Controller; }
+		}
+
+		public static void Grant(LicenseState state)
+		{
+			LicenseManager2.SetLicenseData(new b.LicenseData { State = state });
+		}
+
+		/// <summary>
+		/// Waits, pumping the window's messages, until the condition holds.
+		/// </summary>
+		public static void Pump(Func<bool> condition, string what, int timeoutMs = 15000)
+		{
+			DateTime end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+			while (!condition())
+			{
+				if (DateTime.UtcNow > end) throw new TimeoutException("timed out waiting for " + what);
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
+		}
+
+		public static string Xml(TraceProfile profile)
+		{
+			StringWriter writer = new StringWriter();
+			new XmlSerializer(typeof(TraceProfile)).Serialize(writer, profile);
+			return writer.ToString();
+		}
+
+		/// <summary>
+		/// Closes every trace without asking to save, then the window and its channels.
+		/// </summary>
+		public void Dispose()
+		{
+			for (TraceSession session = Controller.SelectedTraceSession; session != null; session = Controller.SelectedTraceSession)
+			{
+				TraceProfile profile = session.SessionProfile;
+				profile.ColumnSettings.Dirty = profile.ConnectionSettings.Dirty = profile.FilterSettings.Dirty = profile.MessageStoreSettings.Dirty = false;
+				session.SessionStore.Dirty = false;
+				Controller.CloseTrace();
+			}
+			Controller.UnregisterChannels();
+			Form.Dispose();
+			Grant(LicenseState.NotChecked);
+		}
+	}
+}
