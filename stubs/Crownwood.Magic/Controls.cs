@@ -77,11 +77,12 @@ namespace Crownwood.Magic.Controls
 			if(index < 0)
 				return;
 
-			bool wasSelected = (_tabs.SelectedTab == page);
-			_tabs.TabPages.Remove(page);
+			// The neighbour is selected before the page goes: under Mono a page that only moves
+			// into the removed one's place is selected but not shown.
+			if(_tabs.SelectedTab == page && _tabs.TabPages.Count > 1)
+				_tabs.SelectedIndex = (index < _tabs.TabPages.Count - 1) ? index + 1 : index - 1;
 
-			if(wasSelected && _tabs.TabPages.Count > 0)
-				_tabs.SelectedIndex = Math.Min(index, _tabs.TabPages.Count - 1);
+			_tabs.TabPages.Remove(page);
 		}
 
 		/// <summary>

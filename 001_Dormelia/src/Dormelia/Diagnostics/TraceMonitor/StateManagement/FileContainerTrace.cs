@@ -44,7 +44,13 @@ namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
 
 		public static FileContainerTrace FromFile(string fileName)
 		{
-			return (FileContainerTrace)FileContainerTemplate.Load(typeof(FileContainerTrace), fileName);
+			FileContainerTrace container = (FileContainerTrace)FileContainerTemplate.Load(typeof(FileContainerTrace), fileName);
+
+			// The file holds the dirty flags as they stood while it was written; a trace just read
+			// from it has no unsaved changes.
+			TraceProfile profile = container.Profile;
+			profile.ColumnSettings.Dirty = profile.ConnectionSettings.Dirty = profile.FilterSettings.Dirty = profile.MessageStoreSettings.Dirty = false;
+			return container;
 		}
 	}
 }

@@ -269,8 +269,10 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 				return;
 			}
 
-			if(_profile.AutoScroll == true && _grid.Rows.Count > 0)
-				_grid.FirstDisplayedScrollingRowIndex = _grid.Rows.Count - 1;
+			// The last row is made current, which scrolls it into view; Mono's grid only records
+			// FirstDisplayedScrollingRowIndex without scrolling.
+			if(_profile.AutoScroll == true && _grid.Rows.Count > 0 && _grid.Columns.Count > 0)
+				_grid.CurrentCell = _grid.Rows[_grid.Rows.Count - 1].Cells[0];
 		}
 
 		#endregion

@@ -21,6 +21,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 	{
 		#region private data members
 
+		private const int			ColComparison		= 1;
 		private const int			ColValue			= 2;
 		private const int			ColEnabled			= 3;
 		private const int			ColInverted			= 4;
@@ -236,7 +237,18 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			_gridRules.Rows.Clear();
 			foreach(IFilterRule rule in _profile.FilterSettings.FilterRules)
 			{
-				_gridRules.Rows.Add(new object[] {
+				int rowIndex = _gridRules.Rows.Add();
+				DataGridViewRow row = _gridRules.Rows[rowIndex];
+
+				// Each row offers the comparisons its kind of rule allows.
+				DataGridViewComboBoxCell comparison = (DataGridViewComboBoxCell) row.Cells[ColComparison];
+				foreach(FilterRuleType ruleType in Enum.GetValues(typeof(FilterRuleType)))
+				{
+					if(ruleType != FilterRuleType.None && RuleTypeAllowed(rule, ruleType))
+						comparison.Items.Add(ruleType.ToString());
+				}
+
+				row.SetValues(new object[] {
 					rule.AssignedTraceMessageItem.ToString(),
 					rule.RuleType.ToString(),
 					GetRuleValue(rule),
@@ -333,11 +345,32 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 		}
 
 		/// <summary>
+		/// True when the kind of the rule allows the comparison.
+		/// </summary>
+		private static bool RuleTypeAllowed(IFilterRule rule, FilterRuleType ruleType)
+		{
+			if(rule is FilterRuleString)
+				return FilterRuleString.RuleTypeAllowed(ruleType);
+			if(rule is FilterRuleNumber)
+				return FilterRuleNumber.RuleTypeAllowed(ruleType);
+			if(rule is FilterRuleDate)
+				return FilterRuleDate.RuleTypeAllowed(ruleType);
+			return false;
+		}
+
+		/// <summary>
 		/// Writes one grid row into its rule. Returns true when the rule changed.
 		/// </summary>
 		private static bool SaveRule(IFilterRule rule, DataGridViewRow row)
 		{
 			bool changed	= false;
+			string comparison = Convert.ToString(row.Cells[ColComparison].Value, CultureInfo.InvariantCulture);
+			if(comparison != rule.RuleType.ToString())
+			{
+				rule.RuleType = (FilterRuleType) Enum.Parse(typeof(FilterRuleType), comparison);
+				changed		  = true;
+			}
+
 			bool enabled	= Convert.ToBoolean(row.Cells[ColEnabled].Value);
 			bool inverted	= Convert.ToBoolean(row.Cells[ColInverted].Value);
 			string value	= Convert.ToString(row.Cells[ColValue].Value, CultureInfo.CurrentCulture);
@@ -444,7 +477,10 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			_gridRules.RowHeadersVisible		= false;
 			_gridRules.SelectionMode			= DataGridViewSelectionMode.CellSelect;
 			_gridRules.Columns.Add(NewTextColumn("TP_Col_Item", 120, true));
-			_gridRules.Columns.Add(NewTextColumn("TP_Col_Comparison", 120, true));
+			DataGridViewComboBoxColumn comparisonColumn = new DataGridViewComboBoxColumn();
+			comparisonColumn.HeaderText	= Resource.GetString("TP_Col_Comparison");
+			comparisonColumn.Width		= 120;
+			_gridRules.Columns.Add(comparisonColumn);
 			_gridRules.Columns.Add(NewTextColumn("TP_Col_Value", 140, false));
 			_gridRules.Columns.Add(NewCheckColumn("TP_Col_Enabled"));
 			_gridRules.Columns.Add(NewCheckColumn("TP_Col_Inverted"));
