@@ -50,6 +50,23 @@ namespace Dormelia.Tests
 			}
 		}
 
+		/// <summary>
+		/// Answers the first open form of type T from a timer, as a user would answer a modal dialog.
+		/// </summary>
+		public static System.Windows.Forms.Timer Answer<T>(Action<T> answer) where T : Form
+		{
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+			timer.Tick += delegate
+			{
+				T form = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<T>(Application.OpenForms));
+				if (form == null) return;
+				timer.Stop();
+				answer(form);
+			};
+			timer.Start();
+			return timer;
+		}
+
 		public static string Xml(TraceProfile profile)
 		{
 			StringWriter writer = new StringWriter();

@@ -19,23 +19,6 @@ namespace Dormelia.Tests
 {
 	public class MonitorLiveTests
 	{
-		/// <summary>
-		/// Answers the first open form of type T from a timer, as a user would answer a modal dialog.
-		/// </summary>
-		private static Timer Answer<T>(Action<T> answer) where T : Form
-		{
-			Timer timer = new Timer { Interval = 50 };
-			timer.Tick += delegate
-			{
-				T form = Application.OpenForms.OfType<T>().FirstOrDefault();
-				if (form == null) return;
-				timer.Stop();
-				answer(form);
-			};
-			timer.Start();
-			return timer;
-		}
-
 		[Fact]
 		public void LiveTrace_ListsPublishedMessagesByRouting_RollsOverScrollsAndSeesTheServerGo()
 		{
@@ -47,7 +30,7 @@ namespace Dormelia.Tests
 
 				// Cancel opens nothing.
 				TraceProfile shown = null;
-				using (Answer<FrmTraceProperties>(d => { shown = d.Profile; d.CancelButton.PerformClick(); }))
+				using (Monitor.Answer<FrmTraceProperties>(d => { shown = d.Profile; d.CancelButton.PerformClick(); }))
 					Assert.Null(controller.NewTrace());
 				Assert.Equal(0, monitor.Form.TabControl.TabPages.Count);
 				Assert.NotSame(controller.DefaultProfile, shown);
@@ -55,7 +38,7 @@ namespace Dormelia.Tests
 
 				// "OK and start" opens a tab named after the profile and connects.
 				TraceSession session;
-				using (Answer<FrmTraceProperties>(d =>
+				using (Monitor.Answer<FrmTraceProperties>(d =>
 				{
 					d._txtName.Text = "Live";
 					d._txtHost.Text = "127.0.0.1";
@@ -153,8 +136,8 @@ namespace Dormelia.Tests
 
 				// New trace, "OK and start".
 				TraceSession session;
-				using (Answer<FrmTraceProperties>(d => { d._txtHost.Text = "127.0.0.1"; d._txtPort.Text = port; d._btnOkStart.PerformClick(); }))
-				using (Answer(close))
+				using (Monitor.Answer<FrmTraceProperties>(d => { d._txtHost.Text = "127.0.0.1"; d._txtPort.Text = port; d._btnOkStart.PerformClick(); }))
+				using (Monitor.Answer(close))
 					session = monitor.Controller.NewTrace();
 				Assert.Equal(expected, message);
 				Assert.Equal(ConnectionStatus.Disconnected, session.SessionConnection.ConnectionStatus);
@@ -163,7 +146,7 @@ namespace Dormelia.Tests
 
 				// Trace > Start tries again: a new attempt, not "already connected".
 				message = null;
-				using (Answer(close))
+				using (Monitor.Answer(close))
 					monitor.Controller.StartCurrentTrace();
 				Assert.Equal(expected, message);
 				Assert.Contains("Error connecting to specified host/port", detail);

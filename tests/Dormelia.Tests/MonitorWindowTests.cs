@@ -23,23 +23,6 @@ namespace Dormelia.Tests
 	public class MonitorWindowTests
 	{
 		/// <summary>
-		/// Answers the first open form of type T from a timer, as a user would answer a modal dialog.
-		/// </summary>
-		private static Timer Answer<T>(Action<T> answer) where T : Form
-		{
-			Timer timer = new Timer { Interval = 50 };
-			timer.Tick += delegate
-			{
-				T form = Application.OpenForms.OfType<T>().FirstOrDefault();
-				if (form == null) return;
-				timer.Stop();
-				answer(form);
-			};
-			timer.Start();
-			return timer;
-		}
-
-		/// <summary>
 		/// Opens a trace named after the default profile, without the dialog, and hands it the messages as
 		/// its connection would.
 		/// </summary>
@@ -56,7 +39,7 @@ namespace Dormelia.Tests
 
 		private static void Properties(Monitor monitor, Action<FrmTraceProperties> edit)
 		{
-			using (Answer<FrmTraceProperties>(d => { edit(d); d._btnOk.PerformClick(); }))
+			using (Monitor.Answer<FrmTraceProperties>(d => { edit(d); d._btnOk.PerformClick(); }))
 				monitor.Controller.ShowTraceProperties();
 		}
 
@@ -194,7 +177,7 @@ namespace Dormelia.Tests
 				Assert.Equal(1, selected());
 
 				string notice = null;
-				using (Answer<FrmMessage>(m => { notice = m.Title + ": " + m.Message; m.AcceptButton.PerformClick(); }))
+				using (Monitor.Answer<FrmMessage>(m => { notice = m.Title + ": " + m.Message; m.AcceptButton.PerformClick(); }))
 					controller.FindText("order", true, false, true);
 				Assert.Equal(Resource.GetString("DIALOG_Notice") + ": " + Resource.GetString("MSG_EndOf_Search"), notice);
 				Assert.Equal(1, selected());
