@@ -118,7 +118,7 @@ namespace Dormelia.Tests
 				// With a ping interval set, a server that goes away turns the trace to Disconnected.
 				host.Stop();
 				Monitor.Pump(() => session.SessionConnection.ConnectionStatus == ConnectionStatus.Disconnected &&
-					monitor.Form.StatusBarPanel.Text == Resource.FormatString("FrmMain.Status.Disconnected", "127.0.0.1", port) &&
+					monitor.Form.StatusBarPanel.Text == Resource.FormatString("LV_Status_Disconnected", "127.0.0.1", port) &&
 					monitor.Form.StatusBarPanelConnections.Text == Resource.FormatString("SB_Connection_Count", 0), "disconnected status");
 				Assert.StartsWith(Resource.FormatString("LV_Status_Disconnected", "127.0.0.1", port), list.StatusText);
 			}
@@ -141,7 +141,7 @@ namespace Dormelia.Tests
 					session = monitor.Controller.NewTrace();
 				Assert.Equal(expected, message);
 				Assert.Equal(ConnectionStatus.Disconnected, session.SessionConnection.ConnectionStatus);
-				Assert.Equal(Resource.FormatString("FrmMain.Status.Disconnected", "127.0.0.1", port), monitor.Form.StatusBarPanel.Text);
+				Assert.Equal(Resource.FormatString("LV_Status_Disconnected", "127.0.0.1", port), monitor.Form.StatusBarPanel.Text);
 				Assert.Equal(Resource.FormatString("SB_Connection_Count", 0), monitor.Form.StatusBarPanelConnections.Text);
 
 				// Trace > Start tries again: a new attempt, not "already connected".

@@ -501,6 +501,14 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 
 		private void SetConnectionText(ConnectionStatus status, ConnectionSettings settings)
 		{
+			_lblConnection.Text = ConnectionText(status, settings);
+		}
+
+		/// <summary>
+		/// The connection's state with its host and port, as the list and the main window show it.
+		/// </summary>
+		internal static string ConnectionText(ConnectionStatus status, ConnectionSettings settings)
+		{
 			string host = (settings == null) ? "" : settings.Host;
 			string port = (settings == null) ? "" : settings.Port;
 
@@ -510,7 +518,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			else if(status == ConnectionStatus.Pending)
 				key = "LV_Status_Pending";
 
-			_lblConnection.Text = Resource.FormatString(key, host, port);
+			return Resource.FormatString(key, host, port);
 		}
 
 		private void InitializeComponent()

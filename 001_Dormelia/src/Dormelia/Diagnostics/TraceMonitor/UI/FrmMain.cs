@@ -166,16 +166,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			else if(session.SessionConnection != null)
 			{
 				status					= session.SessionConnection.ConnectionStatus;
-				ConnectionSettings settings = session.SessionConnection.Settings;
-				string host				= (settings != null) ? settings.Host : "";
-				string port				= (settings != null) ? settings.Port : "";
-
-				if(status == ConnectionStatus.Connected)
-					_statusBarPanel.Text = Resource.FormatString("FrmMain.Status.Connected", host, port);
-				else if(status == ConnectionStatus.Pending)
-					_statusBarPanel.Text = Resource.FormatString("FrmMain.Status.Pending", host, port);
-				else
-					_statusBarPanel.Text = Resource.FormatString("FrmMain.Status.Disconnected", host, port);
+				_statusBarPanel.Text	= CtrlListView.ConnectionText(status, session.SessionConnection.Settings);
 			}
 
 			_mnuFileSave.Enabled			= open;
