@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.IO;
-using System.Xml.Serialization;
 
 namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
 {
@@ -43,15 +42,13 @@ namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
 		{
 			if (!File.Exists(FileName))
 				return new RecentSettings();
-			using (FileStream stream = File.OpenRead(FileName))
-				return (RecentSettings)new XmlSerializer(typeof(RecentSettings)).Deserialize(stream);
+			return (RecentSettings)FileContainerTemplate.Load(typeof(RecentSettings), FileName);
 		}
 
 		public void Save()
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(FileName));
-			using (FileStream stream = File.Create(FileName))
-				new XmlSerializer(typeof(RecentSettings)).Serialize(stream, this);
+			FileContainerTemplate.Save(this, FileName);
 		}
 	}
 }
