@@ -57,7 +57,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 
 			InitializeComponent();
 			RefreshColumns();
-			SetConnectionText(ConnectionStatus.Disconnected, profile.ConnectionSettings);
+			_lblConnection.Text = ConnectionText(ConnectionStatus.Disconnected, profile.ConnectionSettings);
 			UpdateMessageCount();
 
 			// The handle is made on the creating thread, so InvokeRequired can tell the threads
@@ -246,7 +246,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 
 			TraceSvrCon connection = session.SessionConnection;
 			if(connection != null)
-				SetConnectionText(connection.ConnectionStatus, connection.Settings);
+				_lblConnection.Text = ConnectionText(connection.ConnectionStatus, connection.Settings);
 
 			if(session.SessionStore != null)
 				_storeCount = session.SessionStore.Count;
@@ -497,11 +497,6 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 					row.DefaultCellStyle.ForeColor = colors.ForegroundColorVerbose;
 					break;
 			}
-		}
-
-		private void SetConnectionText(ConnectionStatus status, ConnectionSettings settings)
-		{
-			_lblConnection.Text = ConnectionText(status, settings);
 		}
 
 		/// <summary>
