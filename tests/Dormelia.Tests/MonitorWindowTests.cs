@@ -106,6 +106,8 @@ namespace Dormelia.Tests
 				// Soft filtering lists what passes the filter and keeps all in the store.
 				Assert.Equal(new[] { "Order gamma", "beta" }, Bodies(list));
 				Assert.Equal(3, session.SessionStore.Count);
+				// After the refill the status bar shows the trace's state again, not the refill progress.
+				Assert.Equal(CtrlListView.ConnectionText(ConnectionStatus.Disconnected, session.SessionConnection.Settings), monitor.Form.StatusBarPanel.Text);
 				Assert.True(session.SessionStore.Settings.RollOverEnabled);
 
 				// "Apply on existing" drops from the store what the filter refuses.
@@ -144,6 +146,7 @@ namespace Dormelia.Tests
 					Assert.True(readOnly);
 					Assert.Equal("Window", monitor.Form.TabControl.SelectedTab.Title);
 					Assert.Equal(host.Port.ToString(), session.SessionConnection.Settings.Port);
+					Assert.Equal(ConnectionStatus.Connected, session.SessionConnection.ConnectionStatus);
 					monitor.Controller.StopCurrentTrace();
 				}
 				finally

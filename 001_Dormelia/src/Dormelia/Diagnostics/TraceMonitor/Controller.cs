@@ -652,6 +652,7 @@ namespace Dormelia.Diagnostics.TraceMonitor
 			finally
 			{
 				session.SessionListView.UpdateMessageCount();
+				UpdateState(session);
 				WaitCursor = false;
 			}
 

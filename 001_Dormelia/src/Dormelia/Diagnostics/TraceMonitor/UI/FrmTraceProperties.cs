@@ -576,7 +576,8 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			// A value still being edited in the rule grid is taken over first.
 			_gridRules.EndEdit();
 			SaveProfile();
-			DialogResult = DialogResult.OK;
+			// A read-only dialog changes nothing, so its OK answers as Cancel does.
+			DialogResult = _editingEnabled ? DialogResult.OK : DialogResult.Cancel;
 		}
 
 		private void _btnOkStart_Click(object sender, EventArgs e)
