@@ -172,7 +172,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 		    this.lblLicenseExpiration.ForeColor = System.Drawing.SystemColors.ControlText;
 		    this.lblLicenseExpiration.Location = new System.Drawing.Point( 151, 210 );
 		    this.lblLicenseExpiration.Name = "lblLicenseExpiration";
-		    this.lblLicenseExpiration.Size = new System.Drawing.Size( 170, 16 );
+		    this.lblLicenseExpiration.Size = new System.Drawing.Size( 170, 18 );
 		    this.lblLicenseExpiration.TabIndex = 28;
 		    // 
 		    // lblLicenseType
@@ -225,7 +225,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 		    this.lblProductVersion.ForeColor = System.Drawing.SystemColors.ControlText;
 		    this.lblProductVersion.Location = new System.Drawing.Point( 373, 22 );
 		    this.lblProductVersion.Name = "lblProductVersion";
-		    this.lblProductVersion.Size = new System.Drawing.Size( 88, 16 );
+		    this.lblProductVersion.Size = new System.Drawing.Size( 88, 18 );
 		    this.lblProductVersion.TabIndex = 22;
 		    this.lblProductVersion.Text = "2.6";
 		    // 
@@ -236,7 +236,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 		    this.lblProductVersionTag.ForeColor = System.Drawing.SystemColors.ControlText;
 		    this.lblProductVersionTag.Location = new System.Drawing.Point( 257, 22 );
 		    this.lblProductVersionTag.Name = "lblProductVersionTag";
-		    this.lblProductVersionTag.Size = new System.Drawing.Size( 114, 16 );
+		    this.lblProductVersionTag.Size = new System.Drawing.Size( 114, 18 );
 		    this.lblProductVersionTag.TabIndex = 21;
 		    this.lblProductVersionTag.Text = "Product version:";
 		    // 
@@ -248,7 +248,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 		    this.lblHardwareId.ForeColor = System.Drawing.SystemColors.ControlText;
 		    this.lblHardwareId.Location = new System.Drawing.Point( 151, 233 );
 		    this.lblHardwareId.Name = "lblHardwareId";
-		    this.lblHardwareId.Size = new System.Drawing.Size( 300, 16 );
+		    this.lblHardwareId.Size = new System.Drawing.Size( 300, 18 );
 		    this.lblHardwareId.TabIndex = 32;
 		    this.lblHardwareId.Text = "Hardware Id";
 		    this.ttpHardwareIDLabel.SetToolTip( this.lblHardwareId, "You will need this if you purchase coyote." );
@@ -284,7 +284,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 		    this.lblMonitorVersionTag.ForeColor = System.Drawing.SystemColors.ControlText;
 		    this.lblMonitorVersionTag.Location = new System.Drawing.Point( 257, 40 );
 		    this.lblMonitorVersionTag.Name = "lblMonitorVersionTag";
-		    this.lblMonitorVersionTag.Size = new System.Drawing.Size( 114, 16 );
+		    this.lblMonitorVersionTag.Size = new System.Drawing.Size( 114, 18 );
 		    this.lblMonitorVersionTag.TabIndex = 34;
 		    this.lblMonitorVersionTag.Text = "Monitor version:";
 		    // 
@@ -295,7 +295,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 		    this.lblMonitorVersion.ForeColor = System.Drawing.SystemColors.ControlText;
 		    this.lblMonitorVersion.Location = new System.Drawing.Point( 373, 40 );
 		    this.lblMonitorVersion.Name = "lblMonitorVersion";
-		    this.lblMonitorVersion.Size = new System.Drawing.Size( 88, 16 );
+		    this.lblMonitorVersion.Size = new System.Drawing.Size( 88, 18 );
 		    this.lblMonitorVersion.TabIndex = 35;
 		    this.lblMonitorVersion.Text = "2.0";
 		    // 

@@ -148,7 +148,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			this.lblLicenseExpiration.ForeColor = System.Drawing.SystemColors.ControlText;
 			this.lblLicenseExpiration.Location = new System.Drawing.Point(151, 210);
 			this.lblLicenseExpiration.Name = "lblLicenseExpiration";
-			this.lblLicenseExpiration.Size = new System.Drawing.Size(171, 16);
+			this.lblLicenseExpiration.Size = new System.Drawing.Size(220, 18);
 			this.lblLicenseExpiration.TabIndex = 20;
 			// 
 			// lblLicenseType
@@ -158,7 +158,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			this.lblLicenseType.ForeColor = System.Drawing.SystemColors.ControlText;
 			this.lblLicenseType.Location = new System.Drawing.Point(151, 186);
 			this.lblLicenseType.Name = "lblLicenseType";
-			this.lblLicenseType.Size = new System.Drawing.Size(171, 16);
+			this.lblLicenseType.Size = new System.Drawing.Size(171, 18);
 			this.lblLicenseType.TabIndex = 19;
 			// 
 			// lblLicenseExpirationTag
@@ -168,7 +168,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			this.lblLicenseExpirationTag.ForeColor = System.Drawing.SystemColors.ControlText;
 			this.lblLicenseExpirationTag.Location = new System.Drawing.Point(18, 211);
 			this.lblLicenseExpirationTag.Name = "lblLicenseExpirationTag";
-			this.lblLicenseExpirationTag.Size = new System.Drawing.Size(120, 16);
+			this.lblLicenseExpirationTag.Size = new System.Drawing.Size(120, 18);
 			this.lblLicenseExpirationTag.TabIndex = 18;
 			this.lblLicenseExpirationTag.Text = "License Expiration:";
 			// 
@@ -179,7 +179,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			this.lblLicenseTypeTag.ForeColor = System.Drawing.SystemColors.ControlText;
 			this.lblLicenseTypeTag.Location = new System.Drawing.Point(18, 186);
 			this.lblLicenseTypeTag.Name = "lblLicenseTypeTag";
-			this.lblLicenseTypeTag.Size = new System.Drawing.Size(120, 16);
+			this.lblLicenseTypeTag.Size = new System.Drawing.Size(120, 18);
 			this.lblLicenseTypeTag.TabIndex = 17;
 			this.lblLicenseTypeTag.Text = "License Type:";
 			// 
@@ -201,7 +201,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			this.lblHardwareId.ForeColor = System.Drawing.SystemColors.ControlText;
 			this.lblHardwareId.Location = new System.Drawing.Point(151, 233);
 			this.lblHardwareId.Name = "lblHardwareId";
-			this.lblHardwareId.Size = new System.Drawing.Size(300, 16);
+			this.lblHardwareId.Size = new System.Drawing.Size(300, 18);
 			this.lblHardwareId.TabIndex = 36;
 			// 
 			// lblHardwareIdTag
@@ -211,7 +211,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			this.lblHardwareIdTag.ForeColor = System.Drawing.SystemColors.ControlText;
 			this.lblHardwareIdTag.Location = new System.Drawing.Point(18, 234);
 			this.lblHardwareIdTag.Name = "lblHardwareIdTag";
-			this.lblHardwareIdTag.Size = new System.Drawing.Size(120, 16);
+			this.lblHardwareIdTag.Size = new System.Drawing.Size(120, 18);
 			this.lblHardwareIdTag.TabIndex = 35;
 			this.lblHardwareIdTag.Text = "Hardware Id:";
 			// 
@@ -222,7 +222,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			this.lblMonitorVersion.ForeColor = System.Drawing.SystemColors.ControlText;
 			this.lblMonitorVersion.Location = new System.Drawing.Point(371, 43);
 			this.lblMonitorVersion.Name = "lblMonitorVersion";
-			this.lblMonitorVersion.Size = new System.Drawing.Size(88, 16);
+			this.lblMonitorVersion.Size = new System.Drawing.Size(88, 18);
 			this.lblMonitorVersion.TabIndex = 41;
 			this.lblMonitorVersion.Text = "lblVersion";
 			// 
@@ -233,7 +233,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			this.lblMonitorVersionTag.ForeColor = System.Drawing.SystemColors.ControlText;
 			this.lblMonitorVersionTag.Location = new System.Drawing.Point(257, 43);
 			this.lblMonitorVersionTag.Name = "lblMonitorVersionTag";
-			this.lblMonitorVersionTag.Size = new System.Drawing.Size(114, 16);
+			this.lblMonitorVersionTag.Size = new System.Drawing.Size(114, 18);
 			this.lblMonitorVersionTag.TabIndex = 40;
 			this.lblMonitorVersionTag.Text = "Version:";
 			// 
@@ -255,7 +255,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			this.lblProductVersion.ForeColor = System.Drawing.SystemColors.ControlText;
 			this.lblProductVersion.Location = new System.Drawing.Point(371, 22);
 			this.lblProductVersion.Name = "lblProductVersion";
-			this.lblProductVersion.Size = new System.Drawing.Size(88, 16);
+			this.lblProductVersion.Size = new System.Drawing.Size(88, 18);
 			this.lblProductVersion.TabIndex = 38;
 			this.lblProductVersion.Text = "lblVersion";
 			// 
@@ -266,7 +266,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			this.lblProductVersionTag.ForeColor = System.Drawing.SystemColors.ControlText;
 			this.lblProductVersionTag.Location = new System.Drawing.Point(257, 22);
 			this.lblProductVersionTag.Name = "lblProductVersionTag";
-			this.lblProductVersionTag.Size = new System.Drawing.Size(114, 16);
+			this.lblProductVersionTag.Size = new System.Drawing.Size(114, 18);
 			this.lblProductVersionTag.TabIndex = 37;
 			this.lblProductVersionTag.Text = "Product Version:";
 			// 
@@ -285,7 +285,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 14);
 			this.BackColor = System.Drawing.Color.White;
-			this.ClientSize = new System.Drawing.Size(464, 284);
+			this.ClientSize = new System.Drawing.Size(464, 300);
 			this.ControlBox = false;
 			this.Controls.Add(this.pictureBox1);
 			this.Controls.Add(this.lblMonitorVersion);
