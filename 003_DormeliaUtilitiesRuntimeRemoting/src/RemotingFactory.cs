@@ -46,8 +46,8 @@ namespace Dormelia.Utilities.Runtime.Remoting
 
 		public static void InitTypeCache()
 		{
-			_isInit = true;
-			_wellKnownTypes = new System.Collections.Hashtable();
+			// The cache is filled aside and published whole, so no caller sees it empty or half built.
+			IDictionary wellKnownTypes = new System.Collections.Hashtable();
 
 			foreach(WellKnownClientTypeEntry entry in RemotingConfiguration.GetRegisteredWellKnownClientTypes())
 			{
@@ -55,8 +55,10 @@ namespace Dormelia.Utilities.Runtime.Remoting
 				{
 					throw new RemotingException(string.Format("Configured type of objectUrl=[{0}] could not be found. Please check spelling", entry.ObjectUrl));
 				}
-				_wellKnownTypes.Add(entry.ObjectType, entry);
+				wellKnownTypes.Add(entry.ObjectType, entry);
 			}
+			_wellKnownTypes = wellKnownTypes;
+			_isInit = true;
 		}
 
 	}

@@ -120,8 +120,11 @@ namespace Dormelia.Tests
 		[Fact]
 		public void PrincipalIsNotCarriedToServiceWithoutSecurityContext()
 		{
+			SecuredService secured = (SecuredService)RemotingFactory.GetObject(typeof(SecuredService));
 			PlainService plain = (PlainService)RemotingFactory.GetObject(typeof(PlainService));
-			Assert.NotEqual("carol", CallAs("carol", plain.WhoAmI));
+			Assert.Equal("dave", CallAs("dave", secured.WhoAmI));
+			// Nor does an earlier caller's principal stay on the service's thread.
+			Assert.DoesNotContain(CallAs("carol", plain.WhoAmI), new[] { "carol", "dave" });
 		}
 
 		[Fact]

@@ -44,11 +44,20 @@ namespace Dormelia.Utilities.Runtime.Remoting.Security
 				return ServerProcessing.Complete;
 			}
 
+			// The caller's principal holds for this call only: the channel's thread gets its own back.
+			IPrincipal previous = Thread.CurrentPrincipal;
 			HandleSecurityContext(requestMsg);
 
-			ServerProcessing processing = _nextChannelSink.ProcessMessage(sinkStack, requestMsg, requestHeaders, requestStream, out responseMsg, out responseHeaders, out responseStream);
+			try
+			{
+				ServerProcessing processing = _nextChannelSink.ProcessMessage(sinkStack, requestMsg, requestHeaders, requestStream, out responseMsg, out responseHeaders, out responseStream);
 
-			return processing;
+				return processing;
+			}
+			finally
+			{
+				Thread.CurrentPrincipal = previous;
+			}
 
 		}
 
