@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Dormelia.Diagnostics;
 using Dormelia.Diagnostics.TraceMonitor;
@@ -90,6 +91,9 @@ namespace Dormelia.Tests
 				Assert.True(c.SaveTrace(file));
 				Assert.Equal(file, saved.SessionFileName);
 				Assert.False(p.FilterSettings.Dirty || saved.SessionStore.Dirty);
+				// Comments between the messages, as a hand edit leaves them, are passed over.
+				File.WriteAllText(file, File.ReadAllText(file).Replace("</TraceMessage>", "</TraceMessage><!-- note -->"));
+				Assert.True(Task.Run(() => FileContainerTrace.FromFile(file)).Wait(10000), "the message list was read to its end");
 
 				Assert.True(c.OpenTrace(file));
 				TraceSession opened = c.SelectedTraceSession;

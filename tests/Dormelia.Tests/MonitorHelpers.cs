@@ -21,6 +21,8 @@ namespace Dormelia.Tests
 		public Monitor()
 		{
 			Grant(LicenseState.Licensed);
+			// A control touched from a worker's thread throws, as it does on Windows.
+			Control.CheckForIllegalCrossThreadCalls = true;
 			Form = new FrmMain();
 			Form.Show();
 			Application.DoEvents();

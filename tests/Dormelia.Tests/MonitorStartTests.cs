@@ -4,6 +4,7 @@ using System.IO;
 using Dormelia.Diagnostics.TraceMonitor;
 using Dormelia.Diagnostics.TraceMonitor.Connectivity;
 using Dormelia.Diagnostics.TraceMonitor.StateManagement;
+using Dormelia.Diagnostics.TraceMonitor.UI;
 using Xunit;
 
 namespace Dormelia.Tests
@@ -34,6 +35,10 @@ namespace Dormelia.Tests
 				Assert.Equal(1, monitor.Controller.RecentSettings.RecentSequentialNumber);
 				Assert.NotNull(monitor.Form.TabControl);
 				Assert.True(monitor.Form.StatusBarPanel.Owner.Visible);
+				// The splash shows the product version that About shows.
+				using (FrmSplash splash = new FrmSplash(monitor.Controller))
+				using (FrmAbout about = new FrmAbout(monitor.Controller))
+					Assert.Equal(about.Controls["lblProductVersion"].Text, splash.Controls["lblProductVersion"].Text);
 			}
 		}
 	}

@@ -645,9 +645,10 @@ namespace Dormelia.Diagnostics.TraceMonitor
 
 				successful = true;
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
 				successful = false;
+				ShowCustomMessageBox(Resource.GetString("MSG_Error_Abnormal_Heading"), Resource.GetString("MSG_Error_Abnormal_Detail"), e.ToString(), DialogButtons.OK, DialogIcon.Error);
 			}
 			finally
 			{
@@ -732,9 +733,8 @@ namespace Dormelia.Diagnostics.TraceMonitor
 				resultProfile = properties.Profile;
 			}
 
-			// The store is created from the profile passed in, not from the one returned by the
-			// dialog, so store settings edited in the dialog are not used here.
-			MessageStore store				    = _storeMan.Create(profile.MessageStoreSettings);
+			// The store takes the store settings as the dialog left them.
+			MessageStore store				    = _storeMan.Create(resultProfile.MessageStoreSettings);
 
 			return NewTrace(resultProfile, store, "", true, runTraceAfterDialog);
 		}
@@ -1219,7 +1219,8 @@ namespace Dormelia.Diagnostics.TraceMonitor
 			ProcessRawMessagesDelegate caller       = (ProcessRawMessagesDelegate) ((AsyncResult) ar).AsyncDelegate;
 			
 			// The callback runs on the worker's thread, not the UI thread, so every UI call from
-			// here on depends on the main form's own methods coping with that.
+			// here on goes through a method of the main form or list view that hands it to the UI
+			// thread.
 			if(caller.EndInvoke(ref traceFileName, ref session, ref errorMessage, ar) == false)
 				ShowCustomMessageBox(Resource.GetString("DIALOG_Warning"), errorMessage, DialogButtons.OK, DialogIcon.Error);
 
@@ -1230,7 +1231,7 @@ namespace Dormelia.Diagnostics.TraceMonitor
 			// The list view was hidden before loading started, so this is the step that makes the
 			// session's messages visible again.
 			session.SessionListView.ShowListView();
-			_mainForm.StatusBarPanel.Text = "";
+			_mainForm.UpdateStatusBarText("");
 
 			// The flag is reset only after the worker has finished, so a cancel requested during
 			// loading stays in effect until the loop and refill have both seen it.

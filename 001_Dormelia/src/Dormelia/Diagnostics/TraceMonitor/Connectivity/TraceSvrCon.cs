@@ -91,8 +91,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
 
 		~TraceSvrCon()
 		{
-			// The finalizer calls Dispose only to release the ping timer; the sink is not
-			// unsubscribed here.
+			// The finalizer calls Dispose, which also unsubscribes a sink that is still there.
 			Dispose();
 		}
 
@@ -245,10 +244,11 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
                 // Don't monitor the connection anymore
                 _pingTimer.Enabled  = false;
                 
-                // Disconnect if already connected
-                if ( _sink != null )
+                // Disconnect if already connected; a ping tick may clear the field meanwhile
+                TraceEventSink sink = _sink;
+                if ( sink != null )
                 {
-                    _sink.Unsubscribe();
+                    sink.Unsubscribe();
                 }
 
                 _conStatus = ConnectionStatus.Disconnected;
@@ -360,9 +360,8 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
             }
             finally
             {
-                // The timer is always re-enabled, even after a loss or when pinging was disabled
-                // by the PingEnabled setter during the check.
-                _pingTimer.Enabled = true;
+                // The timer runs on only while pinging is enabled and the sink is still there.
+                _pingTimer.Enabled = _pingEnabled && _sink != null;
             }
         }
         #endregion
@@ -375,6 +374,11 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
         {
             try
             {
+                // A connection disposed while connected gives up its subscription first.
+                if ( _sink != null )
+                {
+                    Disconnect();
+                }
                 if ( _pingTimer != null )
                 {
                     // Detaching the handler before closing stops pending ticks from running

@@ -97,8 +97,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
             {
                 TraceSvrCon con = _connections[ key ] as TraceSvrCon;
                 
-                // The connection is disposed but not disconnected, so an active sink is not
-                // unsubscribed here.
+                // Disposing the connection also unsubscribes a sink that is still active.
                 con.Dispose();
                 _connections.Remove( key );
             }

@@ -154,15 +154,16 @@ TraceMessage));xs.Serialize(writer,current);}writer.WriteEndElement();}[
 System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.
 MethodImplOptions.NoInlining)]public void ReadXml(XmlReader reader){
 // Reads the fields back in the order WriteXml writes them. An empty message element is consumed
-// without adding anything. Messages are added straight to the Hashtable, so no roll-over check
-// runs and no events fire. A duplicate MessageID throws ArgumentException.
+// without adding anything; other nodes between messages, such as comments, are passed over.
+// Messages are added straight to the Hashtable, so no roll-over check runs and no events fire. A
+// duplicate MessageID throws ArgumentException.
 XmlSerializer xs=new XmlSerializer(typeof(TraceMessage));reader.Read();_storeID=
 new Guid(reader.ReadElementString(StringTable.Get(10236)));_settings.RollOverEnabled=
 bool.Parse(reader.ReadElementString(StringTable.Get(10254)));_settings.RollOverLimit=
 int.Parse(reader.ReadElementString(StringTable.Get(10288)));if(!reader.IsEmptyElement)
 {reader.ReadStartElement(StringTable.Get(10318));while(!reader.EOF&&reader.NodeType!=
 XmlNodeType.EndElement){if(reader.NodeType==XmlNodeType.Element){TraceMessage msg=
-(TraceMessage)xs.Deserialize(reader);_internalMessages.Add(msg.MessageID,msg);}}
+(TraceMessage)xs.Deserialize(reader);_internalMessages.Add(msg.MessageID,msg);}else reader.Read();}
 reader.ReadEndElement();}else reader.ReadElementString(StringTable.Get(10348));}[System.
 Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.
 MethodImplOptions.NoInlining)]public System.Xml.Schema.XmlSchema GetSchema(){

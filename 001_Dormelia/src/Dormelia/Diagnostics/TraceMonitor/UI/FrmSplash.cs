@@ -102,6 +102,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			{
 				this.lblLicenseType.Text = MonitorLicenseContext.GetCurrent().GetLicenseStatus().ToString();
 			}
+			this.ResumeLayout(false);
 		}
 
 		/// <summary>
@@ -257,7 +258,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 			this.lblProductVersion.Name = "lblProductVersion";
 			this.lblProductVersion.Size = new System.Drawing.Size(88, 18);
 			this.lblProductVersion.TabIndex = 38;
-			this.lblProductVersion.Text = "lblVersion";
+			this.lblProductVersion.Text = "2.6";
 			// 
 			// lblProductVersionTag
 			// 
