@@ -15,7 +15,7 @@ namespace Dormelia.Diagnostics
 	class PublisherWorker
 	{
 		// Default constructor
-		public PublisherWorker():this(null, null,10000,6000)
+		public PublisherWorker():this(new PublisherSettings(), null,10000,6000)
 		{}
 
 		/// <summary>
@@ -71,7 +71,13 @@ namespace Dormelia.Diagnostics
 		// start the publishing thread
 		public void StartProcessing()
 		{
-			// Start is skipped while the thread is already running.
+			// Start is skipped while the thread is already running; one that has ended, as after
+			// StopProcessing, cannot start again, so a new one takes its place.
+			if (!_workerThread.IsAlive && (_workerThread.ThreadState & System.Threading.ThreadState.Unstarted) == 0)
+			{
+				_workerThread = new Thread(new ThreadStart(Run));
+				_workerThread.IsBackground = true;
+			}
 			if (!_workerThread.IsAlive) _workerThread.Start();
 		}
 

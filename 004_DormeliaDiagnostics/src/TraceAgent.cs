@@ -40,8 +40,11 @@ namespace Dormelia.Diagnostics
 						try
 						{
 							_traceMgr = new TraceManager(_traceSettings);
-							// Tracing is active from the first use of TraceAgent.
+							// Tracing is active from the first use of TraceAgent until the AppDomain
+							// ends.
 							_traceMgr.StartWork();
+							AppDomain.CurrentDomain.ProcessExit += new EventHandler(Shutdown);
+							AppDomain.CurrentDomain.DomainUnload += new EventHandler(Shutdown);
 						}
 						catch (Exception) 
 						{
@@ -57,8 +60,8 @@ namespace Dormelia.Diagnostics
 		}
 
 
-		// one can never be shure...
-		~TraceAgent()
+		// one can never be shure: the shared manager ends with the AppDomain, not with an instance
+		private static void Shutdown(object sender, EventArgs e)
 		{
 			// the trace manager singleton
 			if (_traceMgr !=null)

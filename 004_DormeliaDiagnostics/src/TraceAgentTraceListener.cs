@@ -46,7 +46,8 @@ namespace Dormelia.Diagnostics
         /// <param name="o">An Object whose fully qualified class name you want to write.</param>
         public override void Write(object o)
         {
-            // A null object throws NullReferenceException here, before anything is published.
+            // A null object is passed over; nothing is published for it.
+            if (o == null) return;
             TraceAgent.Write(o.ToString(), TraceLevel.Information, String.Empty, null, 3);
         }
 
@@ -57,6 +58,7 @@ namespace Dormelia.Diagnostics
         /// <param name="category">A category name used to organize the output.</param>
         public override void Write(object o, string category)
         {
+            if (o == null) return;
             TraceAgent.Write(o.ToString(), TraceLevel.Information, category, null, 3);
         }
 
@@ -85,6 +87,7 @@ namespace Dormelia.Diagnostics
         /// <param name="o">An Object whose fully qualified class name you want to write.</param>
         public override void WriteLine(object o)
         {
+            if (o == null) return;
             TraceAgent.Write(o.ToString(), TraceLevel.Information, String.Empty, null, 3);
         }
 
@@ -95,6 +98,7 @@ namespace Dormelia.Diagnostics
         /// <param name="category">A category name used to organize the output.</param>
         public override void WriteLine(object o, string category)
         {
+            if (o == null) return;
             TraceAgent.Write(o.ToString(), TraceLevel.Information, category, null, 3);
         }
 
@@ -198,7 +202,7 @@ namespace Dormelia.Diagnostics
             switch (eventType)
             {
                 case TraceEventType.Critical:
-                    traceLevel = TraceLevel.Warning;
+                    traceLevel = TraceLevel.Error;
                     break;
                 case TraceEventType.Error:
                     traceLevel = TraceLevel.Error;

@@ -140,7 +140,7 @@ namespace Dormelia.Diagnostics
 						currentPublishWorker.StopProcessing();
 				}
 				// Workers come back only through InitializePublishWorkersFromSettings, which runs
-				// from the constructor and the TraceSettings setter.
+				// from the constructor, the TraceSettings setter and a StartWork that finds none.
 				_publishWorkers.Clear();
 			}
 
@@ -206,7 +206,8 @@ namespace Dormelia.Diagnostics
 			// Calling it again while active does nothing.
 			if (_isActive) return;
 
-			// Start publisher worker threads
+			// Start publisher worker threads, made again from the settings after an EndWork
+			if (_publishWorkers.Count == 0) InitializePublishWorkersFromSettings();
 			PublisherWorker p; 
 			foreach(DictionaryEntry entry in _publishWorkers)
 			{

@@ -292,13 +292,18 @@ namespace Dormelia.Diagnostics
         public void ReadXml(XmlReader reader)
         {
             // Elements are matched by name, not position, and missing ones keep their defaults.
-            // The TraceMessage start tag and any unknown element only advance the reader, so
-            // children of an unknown element are still visited and matched by name.
-            while (!reader.EOF)
+            // The wrapper element is the first one reached, whatever its name; an empty one holds
+            // nothing. Any unknown element only advances the reader, so children of an unknown
+            // element are still visited and matched by name.
+            reader.MoveToContent();
+            int depth = reader.Depth;
+            bool empty = reader.IsEmptyElement;
+            reader.Read();
+            while (!empty && !reader.EOF)
             {
-                // Consuming the closing TraceMessage tag leaves the reader on the following node,
+                // Consuming the wrapper's closing tag leaves the reader on the following node,
                 // as XmlSerializer expects after ReadXml.
-                if (reader.NodeType == XmlNodeType.EndElement && reader.Name == "TraceMessage")
+                if (reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth)
                 {
                     reader.Read();
                     break;
@@ -519,14 +524,15 @@ namespace Dormelia.Diagnostics
 
             writer.WriteStartElement("AdditionalInformation");
             // A key with several values is written once with its values joined by commas, so a
-            // round trip turns them into a single value.
-            foreach (string key in _additionalInformation.AllKeys)
-            {
-                writer.WriteStartElement("Add");
-                writer.WriteAttributeString("key", key);
-                writer.WriteAttributeString("value", _additionalInformation[key]);
-                writer.WriteEndElement();
-            }
+            // round trip turns them into a single value. Without a collection the list is empty.
+            if (_additionalInformation != null)
+                foreach (string key in _additionalInformation.AllKeys)
+                {
+                    writer.WriteStartElement("Add");
+                    writer.WriteAttributeString("key", key);
+                    writer.WriteAttributeString("value", _additionalInformation[key]);
+                    writer.WriteEndElement();
+                }
             writer.WriteEndElement();
         }
 

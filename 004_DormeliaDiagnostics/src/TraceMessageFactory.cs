@@ -67,10 +67,9 @@ namespace Dormelia.Diagnostics
             if (traceSettings != null && traceSettings.IsContextGatheringEnabled)
                 IntializeEnvironmentInformation(ref _traceMessage, additonalStackFrames);
 
-            // The default category is prefixed without a separator, so "App" and "Db" give
-            // "AppDb".
-            if (traceSettings != null && !String.IsNullOrEmpty(traceSettings.DefaultCategory))
-                _traceMessage.Category = traceSettings.DefaultCategory + category;
+            // The default category fills in only where the caller gave none.
+            if (traceSettings != null && !String.IsNullOrEmpty(traceSettings.DefaultCategory) && String.IsNullOrEmpty(category))
+                _traceMessage.Category = traceSettings.DefaultCategory;
 
             return _traceMessage;
         }
@@ -152,7 +151,8 @@ namespace Dormelia.Diagnostics
             // Get WindowsIdentity.
             try
             {
-                traceMsg.WindowsIdentityName = WindowsIdentity.GetCurrent().Name;
+                using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
+                    traceMsg.WindowsIdentityName = identity.Name;
             }
             catch (System.Security.SecurityException)
             {

@@ -36,10 +36,14 @@ namespace Dormelia.Tests
 			info.Add("order", "42");
 
 			TraceAgent.Write(TraceLevel.Warning, body, "Db", info);
+			string uncategorized = NewBody();
+			TraceAgent.Write(uncategorized, TraceLevel.Information);
 
 			TraceMessage msg = CapturePublisher.WaitFor("agent", body);
 			Assert.Equal(TraceLevel.Warning, msg.Level);
-			Assert.Equal("App.Db", msg.Category);
+			// The default category fills an empty one only.
+			Assert.Equal("Db", msg.Category);
+			Assert.Equal("App", CapturePublisher.WaitFor("agent", uncategorized).Category);
 			Assert.Equal("42", msg.AdditionalInformation["order"]);
 			Assert.Equal(typeof(TraceAgentTests).FullName, msg.TypeName);
 			Assert.Contains("Write_BuildsMessageWithContextAndDefaultCategory", msg.MethodName);
@@ -68,7 +72,19 @@ namespace Dormelia.Tests
 		}
 
 		[Fact]
-		public void Manager_DropsMessagesPastMaxQueueSizeAndResumesAtResumeSize()
+		public void Agent_AnInstanceThatIsCollectedLeavesTracingOn()
+		{
+			new Action(() => new TraceAgent())();
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+
+			string body = NewBody();
+			TraceAgent.Write(body, TraceLevel.Information);
+			CapturePublisher.WaitFor("agent", body);
+		}
+
+		[Fact]
+		public void Manager_DropsMessagesPastMaxQueueSizeAndResumesAtResumeSize_PublishesAgainAfterARestart()
 		{
 			TraceManager manager = Helpers.Manager(Helpers.Publisher("Dormelia.Tests.CapturePublisher", "sink", "queue"),
 				"maxQueueSize='2' resumeQueueSize='0'", start: false);
@@ -82,6 +98,11 @@ namespace Dormelia.Tests
 				CapturePublisher.WaitFor("queue", "q6");
 
 				Assert.Equal(new[] { "q0", "q1", "q2", "q6" }, CapturePublisher.Messages("queue").Select(m => m.Body));
+
+				manager.EndWork();
+				manager.StartWork();
+				manager.Write(new TraceMessage("q7", "", TraceLevel.Error));
+				CapturePublisher.WaitFor("queue", "q7");
 			}
 			finally
 			{
@@ -100,6 +121,9 @@ namespace Dormelia.Tests
 			try
 			{
 				Trace.WriteLine(line, "Ui");
+				// A null object is passed over, as the framework's own listeners do.
+				Trace.WriteLine((object)null);
+				Trace.Write((object)null, "Ui");
 				Trace.Fail(fail, "broken");
 				source.TraceEvent(TraceEventType.Critical, 7, "{0} {1}", evt, 1);
 			}
@@ -110,15 +134,15 @@ namespace Dormelia.Tests
 
 			TraceMessage msg = CapturePublisher.WaitFor("agent", line);
 			Assert.Equal(TraceLevel.Information, msg.Level);
-			Assert.Equal("App.Ui", msg.Category);
+			Assert.Equal("Ui", msg.Category);
 
 			msg = CapturePublisher.WaitFor("agent", fail);
 			Assert.Equal(TraceLevel.Error, msg.Level);
-			Assert.Equal("App.broken", msg.Category);
+			Assert.Equal("broken", msg.Category);
 
 			msg = CapturePublisher.WaitFor("agent", evt + " 1");
-			Assert.Equal(TraceLevel.Warning, msg.Level);
-			Assert.Equal("App.Billing", msg.Category);
+			Assert.Equal(TraceLevel.Error, msg.Level);
+			Assert.Equal("Billing", msg.Category);
 			Assert.Equal("7", msg.AdditionalInformation["TraceEventId"]);
 			Assert.Equal(Process.GetCurrentProcess().Id.ToString(), msg.AdditionalInformation["ProcessId"]);
 		}

@@ -9,6 +9,15 @@ using TraceLevel = Dormelia.Diagnostics.TraceLevel;
 
 namespace Dormelia.Tests
 {
+	/// <summary>
+	/// Holds a message under an element name of its own, as a caller's serialized type does.
+	/// </summary>
+	public class Envelope
+	{
+		public TraceMessage Message;
+		public string After;
+	}
+
 	public class TraceMessageTests
 	{
 		private static void AssertSameMessage(TraceMessage expected, TraceMessage actual)
@@ -33,6 +42,23 @@ namespace Dormelia.Tests
 			StringWriter writer = new StringWriter();
 			serializer.Serialize(writer, msg);
 			AssertSameMessage(msg, (TraceMessage)serializer.Deserialize(new StringReader(writer.ToString())));
+
+			// A message without additional information is written with an empty list.
+			msg.AdditionalInformation = null;
+			Assert.Contains("<AdditionalInformation />", msg.ToXmlString());
+		}
+
+		[Fact]
+		public void XmlSerializer_ReadsAMessageUnderAnotherNameOrEmpty_AndWhatFollowsIt()
+		{
+			XmlSerializer serializer = new XmlSerializer(typeof(Envelope));
+			StringWriter writer = new StringWriter();
+			serializer.Serialize(writer, new Envelope { Message = Helpers.Message("inside"), After = "tail" });
+			Envelope read = (Envelope)serializer.Deserialize(new StringReader(writer.ToString()));
+			Assert.Equal(new[] { "inside", "tail" }, new[] { read.Message.Body, read.After });
+
+			read = (Envelope)serializer.Deserialize(new StringReader("<Envelope><Message /><After>tail</After></Envelope>"));
+			Assert.Equal("tail", read.After);
 		}
 
 		[Fact]
