@@ -21,7 +21,7 @@ namespace Dormelia.Tests
 		public Monitor()
 		{
 			Grant(LicenseState.Licensed);
-			// A control touched from a worker's thread throws, as it does on Windows.
+			// A control touched from a worker's thread throws, as Windows Forms does under a debugger.
 			Control.CheckForIllegalCrossThreadCalls = true;
 			Form = new FrmMain();
 			Form.Show();

@@ -121,7 +121,7 @@ namespace Dormelia.Tests
 			try
 			{
 				Trace.WriteLine(line, "Ui");
-				// A null object is passed over, as the framework's own listeners do.
+				// A null object is passed over; nothing is published for it.
 				Trace.WriteLine((object)null);
 				Trace.Write((object)null, "Ui");
 				Trace.Fail(fail, "broken");
