@@ -42,36 +42,36 @@ namespace b
         // Returns the .NET Runtime's memory view description
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [System.Runtime.CompilerServices.SpecialName]
-        public c.l GetMemoryView() { return _memoryView; }
+        public ViewDescription GetMemoryView() { return _memoryView; }
         // Assigns a .NET Runtime's memory view description
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [System.Runtime.CompilerServices.SpecialName]
-        public void SetMemoryView(c.l e) { _memoryView = e; }
+        public void SetMemoryView(ViewDescription e) { _memoryView = e; }
         // Returns the .NET Runtime's thread sync description
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [System.Runtime.CompilerServices.SpecialName]
-        public c.l GetThreadSyncView() { return _threadSyncView; }
+        public ViewDescription GetThreadSyncView() { return _threadSyncView; }
         // Assigns a .NET Runtime's  thread sync description
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [System.Runtime.CompilerServices.SpecialName]
-        public void SetThreadSyncView(c.l e) { _threadSyncView = e; }
+        public void SetThreadSyncView(ViewDescription e) { _threadSyncView = e; }
         // Returns the .NET Runtime's interop view description
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [System.Runtime.CompilerServices.SpecialName]
-        public c.l GetInteropView() { return _interopView; }
+        public ViewDescription GetInteropView() { return _interopView; }
         // Assigns a .NET Runtime's interop view description
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [System.Runtime.CompilerServices.SpecialName]
-        public void SetInteropView(c.l e) { _interopView = e; }
+        public void SetInteropView(ViewDescription e) { _interopView = e; }
 
         // Returns the http service request message view filter
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [System.Runtime.CompilerServices.SpecialName]
-        public a.k GetRequestViewFilter() { return _requestViewFilter; }
+        public RequestViewFilter GetRequestViewFilter() { return _requestViewFilter; }
         // Assigns a http service request message view filter
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         [System.Runtime.CompilerServices.SpecialName]
-        public void SetRequestViewFilter(a.k e) { _requestViewFilter = e; }
+        public void SetRequestViewFilter(RequestViewFilter e) { _requestViewFilter = e; }
 
         // Returns true to display client request messages
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -310,15 +310,15 @@ namespace b
         /// The three view descriptions stay null until their setters are called, so readers must
         /// handle null before first use.
         /// </summary>
-        private c.l _memoryView;
-        private c.l _threadSyncView;
-        private c.l _interopView;
+        private ViewDescription _memoryView;
+        private ViewDescription _threadSyncView;
+        private ViewDescription _interopView;
 
 
         /// <summary>
         /// The request view filter is null until SetRequestViewFilter is called.
         /// </summary>
-        private a.k _requestViewFilter;
+        private RequestViewFilter _requestViewFilter;
 
         /// <summary>
         /// Defaults to false, so client requests are hidden until enabled.

@@ -1,0 +1,6 @@
+namespace b
+{
+	internal class ViewDescription
+	{
+	}
+}

@@ -1,6 +1,0 @@
-namespace c
-{
-	internal class l
-	{
-	}
-}
