@@ -180,9 +180,7 @@ namespace Dormelia.Diagnostics.TraceMonitor
 					Assembly assembly		  = Assembly.GetExecutingAssembly();
 					FileVersionInfo fvInfo    = FileVersionInfo.GetVersionInfo(assembly.Location);
 
-					string version			  = fvInfo.FileVersion;
-				
-					return version;
+					return fvInfo.FileVersion;
 				}
 				catch
 				{
@@ -603,10 +601,10 @@ namespace Dormelia.Diagnostics.TraceMonitor
 
 				_mainForm.UpdateStatusBarText(Resource.GetString("SB_Refilling"));
 
-				// This variable is true when routing is SoftFiltered, despite its name. In that
-				// mode, messages that fail the rules are still listed unless the filter is being
-				// applied to existing messages.
-				bool hardFiltered	  = (session.ActiveRouting == MessageRouting.SoftFiltered);
+				// This variable is true when routing is SoftFiltered. In that mode, messages that
+				// fail the rules are still listed unless the filter is being applied to existing
+				// messages.
+				bool softFiltered	  = (session.ActiveRouting == MessageRouting.SoftFiltered);
 				bool filteringEnabled = (session.SessionFilter.Settings.FilteringEnabled);
 
 				// Messages are taken as a sorted snapshot, so insertion order follows the store's
@@ -632,7 +630,7 @@ namespace Dormelia.Diagnostics.TraceMonitor
 					{
 						// Applying the filter to existing messages removes failing messages from
 						// the store itself, not only from the view. This cannot be undone.
-						if (hardFiltered == false && applyOnExisting == false)
+						if (softFiltered == false && applyOnExisting == false)
 							session.SessionListView.InsertMessage(message, false);
 						else
 							if(applyOnExisting == true)
@@ -709,8 +707,6 @@ namespace Dormelia.Diagnostics.TraceMonitor
 		/// </summary>
 		public TraceSession NewTrace(TraceProfile profile, bool openPropertyDialog)
 		{
-			TraceSession session				= null;
-
 			bool runTraceAfterDialog			= false;
 			TraceProfile resultProfile			= profile;
 
@@ -728,7 +724,7 @@ namespace Dormelia.Diagnostics.TraceMonitor
 					runTraceAfterDialog	  = true;
 				}
 				else if(result != DialogResult.OK)
-					return session;
+					return null;
 
 				resultProfile = properties.Profile;
 			}
@@ -755,13 +751,12 @@ namespace Dormelia.Diagnostics.TraceMonitor
 
 			TraceSvrCon recentConnection		= null;
 			TraceSession session				= null;
-			TraceSvrConMan conMan				= _conMan;
 
 			WaitCursor							= true;
 
 			try
 			{
-				recentConnection				= conMan.Create(profile.ConnectionSettings);
+				recentConnection				= _conMan.Create(profile.ConnectionSettings);
 
 				listFilter						= new Filter(profile.FilterSettings);
 				ctrlListView					= new CtrlListView(profile, this);
@@ -1060,7 +1055,7 @@ namespace Dormelia.Diagnostics.TraceMonitor
 		public bool OpenRawMessages(string fileName)
 		{
 			/// Prepare the trace profile...
-			string traceFileName					= null;
+			string errorMessage					= null;
 
 			TraceProfile profile				    = (TraceProfile) DefaultProfile.Clone();
 			// A sequential number gives each raw-message tab a distinct name. It is saved at once
@@ -1091,7 +1086,7 @@ namespace Dormelia.Diagnostics.TraceMonitor
 				// so this method reports true before any message is loaded. Failures inside the
 				// worker surface later through ProcessRawMessagesCallBack, not through the catch
 				// below.
-				processRawMessagesDelegate.BeginInvoke(ref fileName, ref session, ref traceFileName, new AsyncCallback(ProcessRawMessagesCallBack), null);
+				processRawMessagesDelegate.BeginInvoke(ref fileName, ref session, ref errorMessage, new AsyncCallback(ProcessRawMessagesCallBack), null);
 			}
 			catch(Exception e)
 			{
@@ -1208,7 +1203,6 @@ namespace Dormelia.Diagnostics.TraceMonitor
 		[OneWay]
 		private void ProcessRawMessagesCallBack(IAsyncResult ar)
 		{
-			bool success									  = false;
 			TraceSession session							  = null;
 			string traceFileName							  = null;
 			string errorMessage								  = null;
@@ -1280,7 +1274,7 @@ namespace Dormelia.Diagnostics.TraceMonitor
 
 		public bool CloseAllTraces()
 		{
-			bool save							  = false;
+			bool noToAll						  = false;
 			bool dontSaveAny				  	  = false;
 
 			do
@@ -1289,12 +1283,11 @@ namespace Dormelia.Diagnostics.TraceMonitor
 				if(tabPage != null)
 				{
 					/// Return Yes/No for no to all...
-					if(CloseTrace(tabPage, true, dontSaveAny, out save) == false)
+					if(CloseTrace(tabPage, true, dontSaveAny, out noToAll) == false)
 						return false;
 				
-					// After the first prompt, the value returned through "save" is the "no to all"
-					// choice, and it suppresses every later prompt.
-					dontSaveAny				  = save;
+					// After the first prompt, the "no to all" choice suppresses every later prompt.
+					dontSaveAny				  = noToAll;
 				}
 
 			} while(_mainForm.TabControl.TabPages.Count > 0);
@@ -1309,11 +1302,11 @@ namespace Dormelia.Diagnostics.TraceMonitor
 		public bool CloseTrace()
 		{
 			TabPage tabPage	   = _mainForm.TabControl.SelectedTab;
-			bool saveAll	   = false;
+			bool noToAll	   = false;
 
 			if(tabPage != null)
 			{
-				return CloseTrace(tabPage, false, false, out saveAll);
+				return CloseTrace(tabPage, false, false, out noToAll);
 			}
 			return false;
 		}
@@ -1633,11 +1626,7 @@ namespace Dormelia.Diagnostics.TraceMonitor
 
 			// This cast assumes every tab holds a CtrlListView.
 			CtrlListView listView  = (CtrlListView) tabPage.Control;
-			TraceSession session					 = null;
-
-			session				= _traceSessions.GetTraceSession(listView);
-
-			return session;
+			return _traceSessions.GetTraceSession(listView);
 		}
 
 		#endregion

@@ -54,7 +54,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
             int pingInterval = 0;
             
             TraceSvrCon con = null;
-            Guid checkUniqueID = Guid.Empty;
+            Guid conID = Guid.Empty;
 
             try
             {
@@ -70,19 +70,19 @@ namespace Dormelia.Diagnostics.TraceMonitor.Connectivity
             
             // Each connection gets a fresh GUID, which also becomes its dictionary key, so Add
             // never meets a duplicate.
-            checkUniqueID = Guid.NewGuid();
+            conID = Guid.NewGuid();
             if ( pingInterval > 0 )
             {
-                con = new TraceSvrCon( checkUniqueID, settings, true, pingInterval );
+                con = new TraceSvrCon( conID, settings, true, pingInterval );
             }
             else
             {
-                con = new TraceSvrCon( checkUniqueID, settings );
+                con = new TraceSvrCon( conID, settings );
             }
             // The manager subscribes to every connection so it can recompute the active count on
             // any status change.
             con.ConnectionStatusChanged += new ConnectionStatusChangedEventHandler( this.OnConnectionStatusChanged );
-            _connections.Add( checkUniqueID, con );
+            _connections.Add( conID, con );
             
             return con;
         }

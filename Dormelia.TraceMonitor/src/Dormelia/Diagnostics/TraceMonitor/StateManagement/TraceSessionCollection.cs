@@ -145,15 +145,14 @@ namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public bool Contains(TraceSvrCon connection)
 		{
-			// Compares by reference. The object casts bypass any overloaded == on the connection
-			// type. A null connection returns false without scanning.
+			// Compares by reference. A null connection returns false without scanning.
 			bool contains = false;
 			if (connection != null)
 			{
 				foreach (DictionaryEntry entry in this._sessions)
 				{
 					TraceSession session = (TraceSession)entry.Value;
-					if ((object)session.SessionConnection == (object)connection)
+					if (session.SessionConnection == connection)
 					{
 						contains = true;
 						break;
@@ -167,12 +166,12 @@ namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
 		public bool Contains(CtrlListView view)
 		{
 			bool contains = false;
-			if ((object)view != null)
+			if (view != null)
 			{
 				foreach (DictionaryEntry entry in this._sessions)
 				{
 					TraceSession session = (TraceSession)entry.Value;
-					if ((object)session.SessionListView == (object)view)
+					if (session.SessionListView == view)
 					{
 						contains = true;
 						break;
@@ -194,7 +193,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
 				foreach (DictionaryEntry entry in this._sessions)
 				{
 					TraceSession sess = (TraceSession)entry.Value;
-					if ((object)sess.SessionConnection == (object)connection)
+					if (sess.SessionConnection == connection)
 					{
 						session = sess;
 						break;
@@ -210,12 +209,12 @@ namespace Dormelia.Diagnostics.TraceMonitor.StateManagement
 			// Same rule as the connection lookup: first reference match in unspecified order, or
 			// null.
 			TraceSession session = null;
-			if ((object)view != null)
+			if (view != null)
 			{
 				foreach (DictionaryEntry entry in this._sessions)
 				{
 					TraceSession sess = (TraceSession)entry.Value;
-					if ((object)sess.SessionListView == (object)view)
+					if (sess.SessionListView == view)
 					{
 						session = sess;
 						break;
