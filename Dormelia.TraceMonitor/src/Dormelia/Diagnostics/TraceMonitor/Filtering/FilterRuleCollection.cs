@@ -58,16 +58,14 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 		{
 			// Builds one disabled rule per field and per allowed comparison, so repeated calls add
 			// duplicates rather than replacing existing rules.
-			foreach(int n in Enum.GetValues(typeof(TraceMessageItemType)))
+			foreach(TraceMessageItemType typ in Enum.GetValues(typeof(TraceMessageItemType)))
 			{
-				TraceMessageItemType typ = (TraceMessageItemType)n;
 				// DateNow and GuiThread are left out of the standard set.
 				if(typ == TraceMessageItemType.DateNow || typ == TraceMessageItemType.GuiThread)
 					continue;
 				Type itemType = TraceMessage.GetItemType(typ);
-				foreach(int i in Enum.GetValues(typeof(FilterRuleType)))
+				foreach(FilterRuleType ruleType in Enum.GetValues(typeof(FilterRuleType)))
 				{
-					FilterRuleType ruleType = (FilterRuleType)i;
 					if(ruleType == FilterRuleType.None)
 						continue;
 					// Fields of any type other than string, DateTime and TraceLevel get no

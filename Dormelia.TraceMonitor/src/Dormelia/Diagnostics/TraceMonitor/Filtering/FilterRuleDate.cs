@@ -227,8 +227,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 			{
 				// Goes through the checking constructor, so a rule type that is no longer allowed
 				// gives null instead of a copy.
-				FilterRuleDate n = new FilterRuleDate(this.AssignedTraceMessageItem,this.RuleType,this.RuleDetail,this.ComparisonDate,this.Inverted,this.Enabled);
-				return n;
+				return new FilterRuleDate(this.AssignedTraceMessageItem,this.RuleType,this.RuleDetail,this.ComparisonDate,this.Inverted,this.Enabled);
 			}
 			catch
 			{

@@ -62,8 +62,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 			{
 				// Builds a FilterRuleLevel rather than the base number rule, so copies in a cloned
 				// collection keep their type.
-				FilterRuleLevel n = new FilterRuleLevel(this.AssignedTraceMessageItem,this.RuleType,(TraceLevel) this.ComparisonNumber,this.Inverted,this.Enabled);
-				return n;
+				return new FilterRuleLevel(this.AssignedTraceMessageItem,this.RuleType,(TraceLevel) this.ComparisonNumber,this.Inverted,this.Enabled);
 			}
 			catch
 			{

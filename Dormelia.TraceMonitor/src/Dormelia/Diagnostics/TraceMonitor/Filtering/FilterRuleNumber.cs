@@ -185,8 +185,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.Filtering
 			// rules.
 			try
 			{
-				FilterRuleNumber n = new FilterRuleNumber(this.AssignedTraceMessageItem,this.RuleType,this.ComparisonNumber,this.Inverted,this.Enabled);
-				return n;
+				return new FilterRuleNumber(this.AssignedTraceMessageItem,this.RuleType,this.ComparisonNumber,this.Inverted,this.Enabled);
 			}
 			catch
 			{

@@ -12,7 +12,7 @@ ICloneable{private string _displayName;private TraceMessageItemType _itemType;pr
 int _width;[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.
 MethodImplOptions.NoInlining)]public ColItem(): this("",
 TraceMessageItemType.None,0){LicenseManager.Validate(typeof(ColItem));
-// The parameterless constructor exists for serialization. It gives an empty caption, Unknown type
+// The parameterless constructor exists for serialization. It gives an empty caption, type None
 // and width 0.
 global::Licensing.Bootstrap.Initializer.EnsureInitialized();}[System.Runtime.
 CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.

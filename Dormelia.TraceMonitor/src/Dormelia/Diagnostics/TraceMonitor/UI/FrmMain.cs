@@ -430,9 +430,8 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 
 			foreach(string path in _controller.GetRecentTemplateFiles())
 			{
-				string templatePath		= path;
-				ToolStripMenuItem item	= new ToolStripMenuItem(Path.GetFileNameWithoutExtension(templatePath));
-				item.Click			   += delegate { _controller.OpenFile(templatePath); };
+				ToolStripMenuItem item	= new ToolStripMenuItem(Path.GetFileNameWithoutExtension(path));
+				item.Click			   += delegate { _controller.OpenFile(path); };
 				_mnuFileRecentTemplates.DropDownItems.Add(item);
 			}
 
