@@ -60,7 +60,7 @@ namespace Dormelia.Diagnostics
 		}
 
 
-		// one can never be shure: the shared manager ends with the AppDomain, not with an instance
+		// one can never be shure: the shared manager ends with the AppDomain
 		private static void Shutdown(object sender, EventArgs e)
 		{
 			// the trace manager singleton

@@ -397,11 +397,8 @@ namespace Dormelia.Diagnostics
 		/// </summary>
 		private object Activate(string assembly, string typeName) 
 		{ 
-			Object obj; 
-			obj = AppDomain.CurrentDomain.CreateInstanceAndUnwrap( 
+			return AppDomain.CurrentDomain.CreateInstanceAndUnwrap( 
 				assembly, typeName, false, BindingFlags.Default, null, null, CultureInfo.InvariantCulture, null); 
-
-			return obj;
 		} 
 
 		#endregion

@@ -2,7 +2,7 @@
 // Assembly         : Dormelia.Diagnostics.TraceComLib
 // Created          : 10-25-2006
 //
-// Description      : TraceTextFactory Class
+// Description      : TraceMessageFactory Class
 //
 //***********************************************************************
 
@@ -18,7 +18,7 @@ using System.Threading;
 namespace Dormelia.Diagnostics
 {
     /// <summary>
-    /// TraceTextFactory Class
+    /// TraceMessageFactory Class
     /// </summary>
     internal class TraceMessageFactory
     {
@@ -57,21 +57,21 @@ namespace Dormelia.Diagnostics
             // The message is built first, then context and category are filled in. A null
             // additionalInformation keeps the message's own empty collection. A non-null one is
             // stored by reference, not copied.
-            TraceMessage _traceMessage = new TraceMessage(body, category, level);
+            TraceMessage traceMessage = new TraceMessage(body, category, level);
 
             if (additionalInformation != null)
-                _traceMessage.AdditionalInformation = additionalInformation;
+                traceMessage.AdditionalInformation = additionalInformation;
 
             // Stack walking and identity lookups run only when the settings enable context
             // gathering. With null settings the message carries only body, category and level.
             if (traceSettings != null && traceSettings.IsContextGatheringEnabled)
-                IntializeEnvironmentInformation(ref _traceMessage, additonalStackFrames);
+                IntializeEnvironmentInformation(ref traceMessage, additonalStackFrames);
 
             // The default category fills in only where the caller gave none.
             if (traceSettings != null && !String.IsNullOrEmpty(traceSettings.DefaultCategory) && String.IsNullOrEmpty(category))
-                _traceMessage.Category = traceSettings.DefaultCategory;
+                traceMessage.Category = traceSettings.DefaultCategory;
 
-            return _traceMessage;
+            return traceMessage;
         }
 
         /// <summary>

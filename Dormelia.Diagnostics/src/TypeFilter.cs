@@ -70,8 +70,8 @@ namespace Dormelia.Diagnostics
             int iTraceLevel = (int)level;
             int iSettingValue = 0;
 
-            // If trace level is 0, then the library is off and we don't publish.
-            if (iTraceLevel == 0)
+            // If trace level is Off, then the library is off and we don't publish.
+            if (level == TraceLevel.Off)
                 return false;
 
             // To keep the downstream code simpler, type name can never be null.

@@ -13,7 +13,7 @@ namespace Dormelia.Diagnostics.Publishers
 	/// </summary>
 	public class  TraceEventLogPublisher : ITracePublisher
 	{
-		private const string TRACEVENTLOG_PUBLISHER_SETTING_FILENAME = "source";
+		private const string TRACEVENTLOG_PUBLISHER_SETTING_SOURCE = "source";
 		public TraceEventLogPublisher()
 		{		
 		}	
@@ -26,7 +26,7 @@ namespace Dormelia.Diagnostics.Publishers
 			{
 
 				if (configSettings == null || traceMsg == null) return;
-				string eventLogSource = configSettings[TRACEVENTLOG_PUBLISHER_SETTING_FILENAME];
+				string eventLogSource = configSettings[TRACEVENTLOG_PUBLISHER_SETTING_SOURCE];
 				// Without a "source" attribute the message is dropped.
 				if (eventLogSource == null) return;
 				

@@ -17,7 +17,7 @@ namespace Dormelia.Utilities.Runtime.Remoting.Security
 		{
 		}
 
-		#region IServerChannelSinkProvider Members
+		#region IClientChannelSinkProvider Members
 
 		public IClientChannelSink CreateSink(IChannelSender channel, string url, 
 													object remoteChannelData)

@@ -50,9 +50,7 @@ namespace Dormelia.Utilities.Runtime.Remoting.Security
 
 			try
 			{
-				ServerProcessing processing = _nextChannelSink.ProcessMessage(sinkStack, requestMsg, requestHeaders, requestStream, out responseMsg, out responseHeaders, out responseStream);
-
-				return processing;
+				return _nextChannelSink.ProcessMessage(sinkStack, requestMsg, requestHeaders, requestStream, out responseMsg, out responseHeaders, out responseStream);
 			}
 			finally
 			{
