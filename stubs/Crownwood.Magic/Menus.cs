@@ -74,7 +74,7 @@ namespace Crownwood.Magic.Menus
 				item.Image	= _imageList.Images[_imageIndex];
 
 			if(_shortcut != Shortcut.None)
-				item.ShortcutKeyDisplayString = ShortcutText((Keys) (int) _shortcut);
+				item.ShortcutKeyDisplayString = ShortcutText((Keys) _shortcut);
 
 			return item;
 		}
@@ -135,9 +135,8 @@ namespace Crownwood.Magic.Menus
 			{
 				foreach(MenuCommand command in _commands.Items)
 				{
-					MenuCommand itemCommand = command;
 					ToolStripItem item		= command.CreateItem();
-					item.Click			   += delegate { chosen = itemCommand; };
+					item.Click			   += delegate { chosen = command; };
 					strip.Items.Add(item);
 				}
 				strip.Closed += delegate { closed = true; };

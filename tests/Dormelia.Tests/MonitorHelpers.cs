@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -60,7 +61,7 @@ namespace Dormelia.Tests
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
 			timer.Tick += delegate
 			{
-				T form = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OfType<T>(Application.OpenForms));
+				T form = Application.OpenForms.OfType<T>().FirstOrDefault();
 				if (form == null) return;
 				timer.Stop();
 				answer(form);

@@ -18,7 +18,7 @@ using TraceLevel = Dormelia.Diagnostics.TraceLevel;
 namespace Dormelia.Tests
 {
 	/// <summary>
-	/// The jobs of the monitor's windows: trace properties, find, message details, clear and activation.
+	/// What the monitor's windows do: trace properties, find, message details, clear and activation.
 	/// </summary>
 	public class MonitorWindowTests
 	{
