@@ -15,7 +15,7 @@ namespace Dormelia.Diagnostics.TraceMonitor.UI
 	using TabControl = Crownwood.Magic.Controls.TabControl;
 
 	/// <summary>
-	/// The main window: the menus that reach the controller's jobs, the tabs holding the trace
+	/// The main window: the menus that call the controller, the tabs holding the trace
 	/// sessions, the docking area for the detail and find views, and the status bar.
 	/// </summary>
 	[LicenseProvider(typeof(Licensing.MonitorLicenseProvider))]
